@@ -1,0 +1,25 @@
+using System;
+
+namespace SYDATO.Import.Common
+{
+    using System;
+
+    public class ExceptionHelper
+    {
+        /// <summary>
+        /// Follows the InnerException chain and returns the innermost exception; ex must not be
+        /// null.
+        /// </summary>
+        public static Exception GetInnerException(Exception ex)
+        {
+            if (ex.InnerException != null)
+            {
+                return GetInnerException(ex.InnerException);
+            }
+            else
+            {
+                return ex;
+            }
+        }
+    }
+}
