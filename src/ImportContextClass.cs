@@ -381,11 +381,8 @@ namespace SYDATO.Import.Common
                 // For a string array, each item is "name;value". Empty pieces are removed before
                 // the length check, so "a;;b" yields name "a" and value "b", and an item without a
                 // value is skipped.
-                Type type; ;
-                // This creates the COM collection class by its CLSID. The call fails if that class
-                // is not registered on the machine.
-                type = Type.GetTypeFromCLSID(new Guid("1DF49B06-E567-4A43-80C3-966E33B8A0BA"));
-                ExPropertys tmpPropertys = (ExPropertys)Activator.CreateInstance(type);
+                // The collection is the managed class, not the COM class by its CLSID.
+                ExPropertys tmpPropertys = new ExPropertysClass();
                 foreach (string item in xmlcollection as string[])
                 {
                     var items = item.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);

@@ -5,17 +5,12 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using SYDATO.Import.Interface;
-using SYDATO.Import.Interface.DisplayObjects;
-using SYDATO.Import.Interface.Results;
 using SYDATO.Import.Log;
 using JsonConfig;
-using SYDATO.Import.Common.TreeNodes;
-using SYDATO.Import.Common.Bom;
 using System.Xml;
 using Newtonsoft.Json;
 using System.Windows.Forms;
 using System.Xml.XPath;
-using SYDATO.Import.Interface.Enum;
 
 namespace SYDATO.Import.Common
 {
