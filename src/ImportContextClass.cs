@@ -46,9 +46,9 @@ namespace SYDATO.Import.Common
             // yet.
             if (this.structuralfileTemp == "")
             {
-                // The path sits under the root of the system drive, so on a system folder of
-                // C:\Windows it resolves to C:\Users\Public\SYDATO\Extract.
-                string structuralfileTemp = Path.Combine(Directory.GetDirectoryRoot(Environment.GetFolderPath(Environment.SpecialFolder.System)), "Users/Public/SYDATO/Extract", "");
+                // The path sits under the root of the drive that holds the common application
+                // data (C:\ProgramData on Windows), so it resolves to C:\Users\Public\SYDATO\Extract.
+                string structuralfileTemp = Path.Combine(Directory.GetDirectoryRoot(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData)), "Users/Public/SYDATO/Extract", "");
                 if (!Directory.Exists(structuralfileTemp))
                 {
                     Directory.CreateDirectory(structuralfileTemp);
@@ -100,7 +100,6 @@ namespace SYDATO.Import.Common
                 if (this.appName == null || this.appName == "")
                 {
                     this.appName = "SydatoVault";
-                    Directory.GetDirectoryRoot(Environment.GetFolderPath(Environment.SpecialFolder.System));
                     // The file's whole trimmed text becomes the app name, so any extra text in it
                     // ends up in the name.
                     string appNameFilePath = jsonbase.GetEapCommAppCfgDIR(@"Extract/Config", "appname.json", "addon");
