@@ -667,7 +667,7 @@ namespace SYDATO.Import.Common
 
         private string DoValidate2(ReflectItem item, string matchOpRule, string jsonResult, ref string error)
         {
-            return string.Empty;
+            return ReflectHelper.ExternalFunctionCallP2(item.FilePath, item.MethodName, matchOpRule, jsonResult);
         }
 
         public string Save(IImportContext context, string jsonResult, string matchOpRule, ref string error)
@@ -708,7 +708,7 @@ namespace SYDATO.Import.Common
 
         private string DoSave2(ReflectItem item, string matchOpRule, string jsonResult, ref string error)
         {
-            return string.Empty;
+            return ReflectHelper.ExternalFunctionCallP2(item.FilePath, item.MethodName, matchOpRule, jsonResult);
         }
 
 

@@ -568,6 +568,10 @@ namespace SYDATO.Import.Common
                 IntPtr _result = new IntPtr(0);
                 _resultPtr = externalFunction(_parameter, parameterLen);
                 Marshal.FreeHGlobal(_parameter);
+                // The result is NUL-terminated; it must be read before FreeString releases it.
+                int resultLen = 0;
+                while (Marshal.ReadByte(_resultPtr, resultLen) != 0) resultLen++;
+                ret = Utf8ToStr(_resultPtr, resultLen);
 
                 // Without a FreeString export the result buffer is not released.
                 IntPtr freehandle = ReflectHelper.GetProcAddress(dllModule, "FreeString");
