@@ -499,12 +499,9 @@ namespace SYDATO.Import.Common
             }
             return null;
         }
-        /// <summary>
-        /// This returns the folders field, not selectFolders.
-        /// </summary>
         public string[] GetSelectFolders()
         {
-            return this.folders;
+            return this.selectFolders;
         }
         public string[] GetFolders()
         {

@@ -60,11 +60,10 @@ namespace SYDATO.Import.Common
             string s3DDocmentExtensions = "sldasm,asm,iam,catproduct,ics,sldprt,prt,ipt,catpart,ics,ipt,iam,";
             string sCaPPDocmentExtensions = " cxp";
             // This check runs before the extension tests. A versioned name such as "a.prt.3" has
-            // extension "3", so it is caught by ".prt." instead. The result spelling here differs
-            // from the "3DDocument" returned further down.
+            // extension "3", so it is caught by ".prt." instead.
             if (FileName.ToLower().Contains(".prt."))
             {
-                ret = "3DDocment";
+                ret = "3DDocument";
             }
             else if ((sDrawingExtensions.Contains(extension)))
             {

@@ -134,10 +134,38 @@ namespace SYDATO.Import.Common
                     {
                         continue;
                     }
+                    // CRC and File_Size are added to PropertiesDic before ToDictionary copies it.
+                    // Values that are already present are never overwritten.
+                    if (entities[i].PropertiesDic == null)
+                    {
+                        CLog.WriteLog(new System.Diagnostics.StackTrace(new System.Diagnostics.StackFrame(true)), "NULL " + entities[i].ToString(), "runtimelog");
+                    }
+                    else
+                    {
+                        //获取文件CRC及文件大小
+                        if (entities[i].PropertiesDic.ContainsKey("__FilePath__") && (entities[i].PropertiesDic["__FilePath__"] != string.Empty))
+                        {
+                            string fullfilepath = entities[i].PropertiesDic["__FilePath__"];
+                            if (File.Exists(fullfilepath))
+                            {
+                                string fileCrc = string.Empty;
+                                if (!entities[i].PropertiesDic.ContainsKey("CRC"))
+                                {
+                                    fileCrc = icfi.GetFileCrc(fullfilepath).ToString();
+                                    entities[i].PropertiesDic.Add("CRC", fileCrc);
+                                }
+                                FileInfo fif = new FileInfo(fullfilepath);
+                                if (!entities[i].PropertiesDic.ContainsKey("File_Size"))
+                                {
+                                    entities[i].PropertiesDic.Add("File_Size", fif.Length.ToString());
+                                }
+                            }
+                        }
+                    }
                     if (!string.IsNullOrEmpty(entities[i].reference))
                     {
                         // An entity whose reference is "1" is left out of Objs, but its file CRC
-                        // and size are still filled in below. An entity with no reference at all
+                        // and size are still filled in above. An entity with no reference at all
                         // is logged and likewise left out.
                         if (!entities[i].reference.Equals("1"))
                         {
@@ -171,35 +199,6 @@ namespace SYDATO.Import.Common
                     else
                     {
                         CLog.WriteLog(new System.Diagnostics.StackTrace(new System.Diagnostics.StackFrame(true)), "无 reference " + entities[i].RawID, "runtimelog");
-                    }
-                    // CRC and File_Size are added to PropertiesDic after ToDictionary has already
-                    // run, so they appear in Objs only if ToDictionary returns a live view rather
-                    // than a copy. Values that are already present are never overwritten.
-                    if (entities[i].PropertiesDic == null)
-                    {
-                        CLog.WriteLog(new System.Diagnostics.StackTrace(new System.Diagnostics.StackFrame(true)), "NULL " + entities[i].ToString(), "runtimelog");
-                    }
-                    else
-                    {
-                        //获取文件CRC及文件大小
-                        if (entities[i].PropertiesDic.ContainsKey("__FilePath__") && (entities[i].PropertiesDic["__FilePath__"] != string.Empty))
-                        {
-                            string fullfilepath = entities[i].PropertiesDic["__FilePath__"];
-                            if (File.Exists(fullfilepath))
-                            {
-                                string fileCrc = string.Empty;
-                                if (!entities[i].PropertiesDic.ContainsKey("CRC"))
-                                {
-                                    fileCrc = icfi.GetFileCrc(fullfilepath).ToString();
-                                    entities[i].PropertiesDic.Add("CRC", fileCrc);
-                                }
-                                FileInfo fif = new FileInfo(fullfilepath);
-                                if (!entities[i].PropertiesDic.ContainsKey("File_Size"))
-                                {
-                                    entities[i].PropertiesDic.Add("File_Size", fif.Length.ToString());
-                                }
-                            }
-                        }
                     }
                 }
                 //关系
@@ -785,7 +784,10 @@ namespace SYDATO.Import.Common
                     }
                     if (falg)
                     {
+                        // A link flagged as cyclic is not followed again; following it would
+                        // repeat the cycle without end.
                         objsErrorlinks.Add(item1);
+                        continue;
                     }
                     else
                     {
@@ -794,9 +796,6 @@ namespace SYDATO.Import.Common
                         // ParseJson clears every parentList before the walk.
                         item2.parentList.Add(key, itemEntity);
                     }
-                    // Recursion goes on even when the link was flagged as cyclic. It ends because
-                    // each level makes the key five characters longer, so the prefix test finds
-                    // the repeat on the next pass round the loop.
                     checkWhile(entities, links, ref objsErrorlinks, item2, key + string.Format("{0:d5}", index));
                     index++;
                 }
@@ -1037,6 +1036,7 @@ namespace SYDATO.Import.Common
             string Englisname = "Englisname";
             string Locked_or_released = "Locked_or_released";
             string EngListname = "EngListname";
+            string No_operation_privilege = "No_operation_privilege";
             string Warning = "Tips";
            
             List<string> files = new List<string>();
@@ -1121,11 +1121,12 @@ namespace SYDATO.Import.Common
                         if (designStep > 1)
                         {
                             //提示：名称1图纸名称受控或已发放
-                            strHandle = JsonConfig.Language.Instance[Englisname] + JsonConfig.Language.Instance[Locked_or_released];
+                            strHandle = JsonConfig.Language.Instance[Englisname] + strHandle + JsonConfig.Language.Instance[Locked_or_released];
                         }
                         else
                         {
-                            strHandle = JsonConfig.Language.Instance[EngListname] + strHandle + JsonConfig.Language.Instance[Locked_or_released];
+                            //提示：名称1图纸名称您无操作权限
+                            strHandle = JsonConfig.Language.Instance[EngListname] + strHandle + JsonConfig.Language.Instance[No_operation_privilege];
                         }
                         MessageManager.SendMessageToWindow(JsonConfig.Language.Instance[Warning], strHandle, (MessageManager.MessageType)(SYDATO.Import.Log.MessageManager.MessageType.DocCheckin | SYDATO.Import.Log.MessageManager.MessageType.Display | SYDATO.Import.Log.MessageManager.MessageType.Log));
                     }

@@ -12,9 +12,7 @@ namespace SYDATO.Import.Common
         public string MergeNodesType
         {
             get { return this.mergenodestype; }
-            // The setter writes mergetonodestype, so assigning MergeNodesType changes
-            // MergeToNodesType, and MergeNodesType itself always reads "default".
-            set { this.mergetonodestype = value; }
+            set { this.mergenodestype = value; }
         }       
         /// <summary>
         /// 同名对象合成集合（空多选项的时候）

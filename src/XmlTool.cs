@@ -133,8 +133,9 @@ namespace SYDATO.Import.Common
                     }
                 }
             }
+            // Differing values, and a value on one side only (which throws above), do not agree.
             catch { }
-            return true;
+            return false;
 
         }
         private static Boolean CompareXmlNodeWithCFGPro(XElement xn1, XElement xn2)
@@ -152,8 +153,9 @@ namespace SYDATO.Import.Common
                     return true;
                 }
             }
+            // Differing values, and a value on one side only (which throws above), do not agree.
             catch { }
-            return true;
+            return false;
         }
         #endregion
     }
