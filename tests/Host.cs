@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using SYDATO.Import.Common;
 using SYDATO.Import.Stubs;
 using Xunit;
@@ -49,5 +52,28 @@ static class Host
         ImportHelper.Instance._context = context;
         DisplayHelper.Instance.context = context;
         return context;
+    }
+
+    /// <summary>
+    /// Acts on the next modal dialog once it shows, as a person would; the test never waits for one.
+    /// </summary>
+    public static void OnDialog<T>(Action<T> act) where T : Form
+    {
+        Timer timer = new Timer { Interval = 100 };
+        timer.Tick += (sender, e) =>
+        {
+            T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+            if (form != null)
+            {
+                timer.Stop();
+                act(form);
+            }
+        };
+        timer.Start();
+    }
+
+    public static IEnumerable<Control> AllControls(Control parent)
+    {
+        return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(AllControls(c)));
     }
 }
