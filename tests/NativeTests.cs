@@ -7,11 +7,28 @@ using SYDATO.Import.Common.helper;
 using Xunit;
 
 /// <summary>
-/// Jobs 14 and 15, and the Type 2 routes of jobs 1, 3 and 4, through the native stand-ins.
+/// Jobs 14 and 15 (plug-in loading and native calls), and the Type 2 routes of jobs 1, 3 and 4, through the native stand-ins.
 /// </summary>
 public class NativeTests
 {
     static readonly string Plugin = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "libNativePlugin.so");
+
+    [Fact]
+    public void PluginLoadingFindsClassesByNameAndReportsWhatIsMissing()
+    {
+        ImportContextClass context = Host.Start();
+        ICxSynthesize synthesizer = ReflectHelper.CreateInstanceClass<ICxSynthesize>("SYDATO.Import.Stubs.SynthesizerStub", "SYDATO.Import.Stubs");
+        Type type = ReflectHelper.CreateType("SYDATO.Import.Stubs.SynthesizerStub", "SYDATO.Import.Stubs");
+        object[] args = { context, new[] { "<Nodes><Node FileName=\"a.dwg\" DocumentType=\"Drawing\" ConfigName=\"\"/></Nodes>" }, new[] { "Drawing" }, new[] { "DocumentLink" } };
+
+        string json = ReflectHelper.InvokeMethod<string>(type, "Work", args);
+
+        Assert.Equal("SynthesizerStub", synthesizer.GetType().Name);
+        Assert.Equal(1002, (int)JObject.Parse(json)["Objs"][0]["ClassID"]);
+        Assert.Null(ReflectHelper.InvokeMethod<string>(type, "NoSuchMethod", new object[0]));
+        Assert.Throws<MissingMethodException>(() => ReflectHelper.InvokeMethod(type, "NoSuchMethod", new object[0]));
+        Assert.StartsWith("加载类型失败：SYDATO.Import.Stubs.Missing", Assert.Throws<Exception>(() => ReflectHelper.CreateType("SYDATO.Import.Stubs.Missing", "SYDATO.Import.Stubs")).Message);
+    }
 
     [Fact]
     public void QueryEngineAnswersForTheStartObjectAndTheStrategy()
