@@ -123,9 +123,9 @@ namespace SYDATO.Import.Common
         /// <returns></returns>
         public override int GetHashCode()
         {
-            // This throws if any of the three names is null. Keep it in step with Equals, so equal
-            // objects hash the same.
-            return doc2dName.GetHashCode() ^ doc2dFullName.GetHashCode() ^ doc3dName.GetHashCode()
+            // A null name hashes like an empty one. Keep it in step with Equals, so equal objects
+            // hash the same.
+            return (doc2dName ?? string.Empty).GetHashCode() ^ (doc2dFullName ?? string.Empty).GetHashCode() ^ (doc3dName ?? string.Empty).GetHashCode()
             ^ documentClassid.GetHashCode() ^ documentObjid.GetHashCode() ^ partClassid.GetHashCode() ^ partObjid.GetHashCode();
         }
     }

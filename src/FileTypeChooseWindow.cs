@@ -64,6 +64,8 @@ namespace SYDATO.Import.Common
         {
             this.filetypes = fileTypeArray;
 
+            // The window is kept and shown again for every file, so the last file's controls go.
+            this.Controls.Clear();
             InitializeComponent();
             InitialFileType();
         }

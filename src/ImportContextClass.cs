@@ -659,12 +659,10 @@ namespace SYDATO.Import.Common
             string linkFilename = System.IO.Path.GetFileName(linkFileName);
             foreach (var item in this.linkFilesInfo)
             {
-                System.IO.Path.GetFileName(item.Key);
-
-                // This is a case-insensitive substring match of the bare file name against each
-                // full key, and the first hit in dictionary order wins. For example, "a.prt" also
-                // matches "C:\x\ba.prt". It returns -1 when nothing matches.
-                if (item.Key.IndexOf(linkFilename,StringComparison.OrdinalIgnoreCase)>=0)
+                // The key's file name must equal the given one, ignoring case, and the first hit in
+                // dictionary order wins. For example, "a.prt" does not match "C:\x\ba.prt". It
+                // returns -1 when nothing matches.
+                if (string.Equals(System.IO.Path.GetFileName(item.Key), linkFilename, StringComparison.OrdinalIgnoreCase))
                 {
                     return item.Value[0];
                 }
@@ -681,9 +679,7 @@ namespace SYDATO.Import.Common
             string linkFilename = System.IO.Path.GetFileName(linkFileName);
             foreach (var item in this.linkFilesInfo)
             {
-                System.IO.Path.GetFileName(item.Key);
-
-                if (item.Key.IndexOf(linkFilename,StringComparison.OrdinalIgnoreCase)>=0)
+                if (string.Equals(System.IO.Path.GetFileName(item.Key), linkFilename, StringComparison.OrdinalIgnoreCase))
                 {
                     return item.Value[1];
                 }

@@ -75,6 +75,10 @@ namespace SYDATO.Import.Common
                 {
                     ret = "Drawing";
                 }
+                else
+                {
+                    ret = "3DDocument";
+                }
             }
             else if ((s3DDocmentExtensions.Contains(extension)))
             {

@@ -1134,10 +1134,11 @@ namespace SYDATO.Import.Common
             }
 
             ///递归找零件关联的实体
-            List<uint> partLinkClassIds = new List<uint>() { 1037u };
             List<uint> partEntityClassIds = new List<uint>() { 1019u, 55150u };
             foreach (var firstItemJudge in lockEntities)
             {
+                // Each locked part's walk starts from 1037 alone, since the walk widens its list.
+                List<uint> partLinkClassIds = new List<uint>() { 1037u };
                 GetAllChiledEntityAndLinksForPart(false, firstItemJudge, partLinkClassIds, partEntityClassIds, entities, links, ref clearEntities, ref clearLinks);//需要检出的部分
             }
             foreach (var firstItemJudge in lockNoEditEntities)
@@ -1287,8 +1288,8 @@ namespace SYDATO.Import.Common
                     {
                         if (linkClassID != null)
                         {
-                            // This adds 1068 to the caller's list, so later calls that share
-                            // partLinkClassIds also follow 1068 links, even from the first level.
+                            // This adds 1068 to the caller's list, so the rest of this walk
+                            // follows 1068 links too.
                             if (!linkClassID.Contains(1068u))
                             {
                                 linkClassID.Add(1068u);

@@ -313,7 +313,7 @@ namespace SYDATO.Import.Common
                         string valuettt = nofea.Value;
 
                         valuettt = valuettt.Trim();
-                        ni.Properties.Add(nofea.Name, valuettt);
+                        ni.Properties[nofea.Name] = valuettt;
                     }
                     #endregion
                     #region 自定义分类

@@ -15,6 +15,7 @@ public class FormsTests
         Assert.Equal("Drawing", ImportHelper.GetMetaname("/x/a.SLDDRW"));
         Assert.Equal("Drawing", ImportHelper.GetMetaname("/x/a_dwg.prt"));
         Assert.Equal("3DDocument", ImportHelper.GetMetaname("/x/a.prt.3"));
+        Assert.Equal("3DDocument", ImportHelper.GetMetaname("/x/shaft.prt"));
         Assert.Equal("3DDocument", ImportHelper.GetMetaname("/x/a.sldasm"));
         Assert.Equal("CappDocument", ImportHelper.GetMetaname("/x/a.cxp"));
         Assert.Equal("Document", ImportHelper.GetMetaname("/x/a.txt"));
@@ -25,18 +26,21 @@ public class FormsTests
     {
         Host.Start();
         string[] offered = null;
-        Host.OnDialog<FileTypeChooseWindow>(window =>
+        string PickUG(string file)
         {
-            RadioButton[] radios = Host.AllControls(window).OfType<RadioButton>().ToArray();
-            offered = radios.Select(r => r.Text).ToArray();
-            radios[1].Checked = true;
-            Host.AllControls(window).OfType<Button>().Single().PerformClick();
-        });
+            Host.OnDialog<FileTypeChooseWindow>(window =>
+            {
+                RadioButton[] radios = Host.AllControls(window).OfType<RadioButton>().ToArray();
+                offered = radios.Select(r => r.Text).ToArray();
+                radios[1].Checked = true;
+                Host.AllControls(window).OfType<Button>().First().PerformClick();
+            });
+            return ImportHelper.MatchFileTypeByFileName(file);
+        }
 
-        string chosen = ImportHelper.MatchFileTypeByFileName("/x/a.prt");
-
+        Assert.Equal("20", PickUG("/x/a.prt"));
+        Assert.Equal("20", PickUG("/x/cover.prt"));
         Assert.Equal(new[] { "Pro/E", "UG" }, offered);
-        Assert.Equal("20", chosen);
         Assert.Equal("8", ImportHelper.MatchFileTypeByFileName("/x/a.XLSX"));
         Assert.Equal("", ImportHelper.MatchFileTypeByFileName("/x/a.zzz"));
     }

@@ -38,7 +38,7 @@ public class ResultTests
         string file = Host.WriteFile(Host.NewDir(), "a.dwg", "123456789");
         EntityResult a = Entity("A", 1002, -1, "__FilePath__", file, "name", "a.dwg");
         a.KeyWord = new[] { "name", "CRC" };
-        EntityResult b = Entity("B", 1004, 7, "name", "b.sldprt");
+        EntityResult b = Entity("B", 1004, 7, "name", "b.sldprt", "Date", "2024-03-05T10:20:30");
 
         string json = Json(new IEntityResult[] { a, b }, new[] { Link(a, b) });
         IEntityResult matchRange = null;
@@ -53,6 +53,7 @@ public class ResultTests
         EntityResult readA = (EntityResult)entities.Single(e => e.RawID == "A");
         Assert.Equal(new[] { "name", "CRC" }, readA.KeyWord);
         Assert.Equal("a.dwg3421780262", readA.Key);
+        Assert.Equal("2024-03-05T10:20:30", entities.Single(e => e.RawID == "B").PropertiesDic["Date"]);
         LinkResult link = (LinkResult)links.Single();
         Assert.Equal("A", link.RoleARawID);
         Assert.Equal(7, link.RoleBID);
@@ -175,5 +176,19 @@ public class ResultTests
         ResultHelper.AuthorizationCheck("PrdStructureLotinputDrawing", false, ref entities, ref links, ref deletes);
 
         Assert.Equal(new[] { "名称/x/housing.dwg受控或已发放", "名称gear您无操作权限" }, Feedback.Rows.Select(r => r[2]));
+    }
+
+    [Fact]
+    public void AuthorizationCheckForPartsWalksEachLockedPartFromItsStructureLinksAlone()
+    {
+        Host.Start("[{ \"ObjectID\": 111, \"ClassID\": 1019, \"Name\": \"A1\", \"DesignStep\": 1 }, { \"ObjectID\": 112, \"ClassID\": 1019, \"Name\": \"A2\", \"DesignStep\": 1 }]");
+        EntityResult a1 = Entity("A1", 1019, 111, "name", "A1"), a2 = Entity("A2", 1019, 112, "name", "A2");
+        List<IEntityResult> entities = new List<IEntityResult> { a1, a2, Entity("S", 1019, -1), Entity("A1D", 1004, -1), Entity("A2D", 1004, -1) };
+        List<ILinkResult> links = new List<ILinkResult> { Link(a1, entities[2], 1037), Link(a1, entities[3], 1068), Link(a2, entities[4], 1068) };
+        List<ILinkResult> deletes = new List<ILinkResult>();
+
+        ResultHelper.AuthorizationCheck("PrdStructureLotinputDrawing", false, ref entities, ref links, ref deletes);
+
+        Assert.Equal(new[] { "A1>A1D", "A2>A2D" }, links.Select(l => l.RoleARawID + ">" + l.RoleBRawID));
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using SYDATO.Import.Common;
 using Xunit;
 
@@ -75,7 +76,8 @@ public class RuleTests
         Assert.Equal(new[] { "b", "c" }, context.GetFileNames());
         Assert.Equal(new[] { "g" }, context.GetFolders());
         Assert.Equal(new[] { "s" }, context.GetSelectFolders());
-        Assert.Equal(7, context.GetLinkSameNameFileObjId("/y/A.PRT"));
+        Assert.Equal(7, context.GetLinkSameNameFileObjId("/y/BA.PRT"));
+        Assert.Equal(-1, context.GetLinkSameNameFileClassId("/y/A.PRT"));
         Assert.Equal(-1, context.GetLinkFileObjId("/y/a.prt"));
         Assert.Equal(2, context.GetParameter("p"));
         Assert.Equal(new Dictionary<string, string> { { "a.xml", "true" } }, context.StructuralFile);
@@ -125,6 +127,7 @@ public class RuleTests
         Assert.Equal(new List<uint> { 1019, 55150 }, FileClassHelper.partclassids());
         Assert.Equal(a, b);
         Assert.Equal(a.GetHashCode(), b.GetHashCode());
+        Assert.Single(new[] { new InputDrawingObj { doc3dName = "p", documentObjid = -1 }, new InputDrawingObj { doc3dName = "p", documentObjid = -1 } }.Distinct());
         b.partObjid = 2;
         Assert.NotEqual(a, b);
         Assert.Equal("merge", merge.MergeNodesType);

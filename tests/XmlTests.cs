@@ -32,6 +32,21 @@ public class XmlTests
     }
 
     [Fact]
+    public void SplitNodesLinksAModelFirstMadeUnderADrawingUnderTheNextDrawingToo()
+    {
+        ImportContextClass context = Host.Start();
+        string model = "<Relations><Node FileName=\"p3.sldprt\" DocumentType=\"3DDocument\" ConfigName=\"\"><Properties><P n=\"ParentIs2D\" v=\"true\"/></Properties></Node></Relations>";
+        string xml = "<Nodes><Node FileName=\"d1.dwg\" DocumentType=\"Drawing\" ConfigName=\"\">" + model + "</Node><Node FileName=\"d2.dwg\" DocumentType=\"Drawing\" ConfigName=\"\">" + model + "</Node></Nodes>";
+        List<NodeResult> nodes = null;
+        List<Node2Node> links = null;
+
+        XmlHelper.SplitNodes(context, new[] { xml }, ref nodes, ref links);
+
+        Dictionary<string, string> byGuid = nodes.ToDictionary(n => n.GUID, n => n.Properties["FileName"]);
+        Assert.Equal(new[] { "d1.dwg>p3.sldprt", "d2.dwg>p3.sldprt" }, links.Where(l => l.GUIDA != "0").Select(l => byGuid[l.GUIDA] + ">" + byGuid[l.GUIDB]).OrderBy(s => s));
+    }
+
+    [Fact]
     public void CreateSimpleNodesTypesTargetsFromTheDrawingConfig()
     {
         ImportContextClass context = Host.Start();

@@ -27,10 +27,11 @@ namespace SYDATO.Import.Common
 
         /// <summary>
         /// Like ReadFromFile, on JSON text. For T object (or dynamic) the JToken itself is given.
+        /// Date text stays text, so every value comes back as it was written.
         /// </summary>
         public static T ReadFromJsonByJObject<T>(string json, params string[] keys)
         {
-            JToken token = JToken.Parse(json);
+            JToken token = JsonConvert.DeserializeObject<JToken>(json, new JsonSerializerSettings { DateParseHandling = DateParseHandling.None });
             foreach (string key in keys)
             {
                 token = token is JObject ? token[key] : null;
