@@ -1,5 +1,6 @@
 // Stand-in for the synthesizer plug-in: turns the structure XML into an entity per node (ClassID from
 // the vault by DocumentType) and a link per Node2Node, as result JSON.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -41,7 +42,7 @@ namespace SYDATO.Import.Stubs
             ImportContextClass target = (ImportContextClass)context;
             IEAPDocmentHelper vault = ImportInterface.Instance.get_EAPDocmentHelper("");
             Dictionary<string, IEntityResult> entities = new Dictionary<string, IEntityResult>();
-            foreach (NodeResult node in nodes.Where(n => entityNames.Contains(n.Properties["DocumentType"])))
+            foreach (NodeResult node in nodes.Where(n => entityNames.Contains(n.Properties["DocumentType"], StringComparer.OrdinalIgnoreCase)))
             {
                 IEntityResult entity = ResultHelper.CreateTempEntityResult(node.GUID, vault.GetClassIDByClassName(node.Properties["DocumentType"]), -1);
                 foreach (KeyValuePair<string, string> p in node.Properties)

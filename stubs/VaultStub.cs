@@ -25,7 +25,7 @@ namespace SYDATO.Import.Stubs
             JObject data = JObject.Parse(File.ReadAllText(dataFile));
             dataFolder = Path.GetDirectoryName(Path.GetFullPath(dataFile));
             user = (string)data["User"];
-            classes = data["Classes"].ToObject<Dictionary<string, uint>>();
+            classes = new Dictionary<string, uint>(data["Classes"].ToObject<Dictionary<string, uint>>(), StringComparer.OrdinalIgnoreCase);
             objects = data["Objects"].Children<JObject>().ToList();
         }
 
@@ -87,8 +87,8 @@ namespace SYDATO.Import.Stubs
         }
 
         /// <summary>
-        /// Brings each object's structure file and the stored files its ChildFile attributes name;
-        /// 1 when a named child is not in the vault.
+        /// Brings each object's structure file and the stored files its ChildFile attributes name,
+        /// at every level; 1 when a named child is not in the vault.
         /// </summary>
         public int GetStructuralFilesFromValut(IImportContext context, List<string> filetypes, List<string> filenames, List<string> templatenames, List<object> fileobjs, out string xmlResult)
         {
@@ -98,16 +98,16 @@ namespace SYDATO.Import.Stubs
             {
                 string xml = CopyFile(Find(Convert.ToInt32(fileobj)), CommonString.TempImportDir);
                 fetched.Add(xml);
-                foreach (string child in ChildFiles(xml))
+                WalkChildFiles(xml, child =>
                 {
                     JObject stored = FindByName(Path.GetFileName(child));
                     if (stored == null)
                     {
                         ret = 1;
-                        continue;
+                        return null;
                     }
-                    CopyFile(stored, CommonString.TempImportDir);
-                }
+                    return CopyFile(stored, CommonString.TempImportDir);
+                });
             }
             AddFiles(fetched, filetypes, filenames, templatenames);
             xmlResult = string.Join("||", fetched);
@@ -140,18 +140,42 @@ namespace SYDATO.Import.Stubs
             }
         }
 
-        public bool CheckChildStructuralFileExist(string fileName, string rootFileName, ref List<string> missingFiles)
+        /// <summary>
+        /// Follows the ChildFile names from the structure file through every level, each name once so
+        /// that a cycle ends; open gives a child's path to read on, or null where it is missing.
+        /// </summary>
+        private static void WalkChildFiles(string structureFile, Func<string, string> open)
         {
-            bool found = true;
-            foreach (string child in ChildFiles(fileName))
+            HashSet<string> seen = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { Path.GetFileName(structureFile) };
+            Queue<string> files = new Queue<string>(new[] { structureFile });
+            while (files.Count > 0)
             {
-                if (!File.Exists(Path.Combine(Path.GetDirectoryName(fileName), child)))
+                foreach (string child in ChildFiles(files.Dequeue()).ToList())
                 {
-                    missingFiles.Add(child);
-                    found = false;
+                    string path = seen.Add(Path.GetFileName(child)) ? open(child) : null;
+                    if (path != null)
+                    {
+                        files.Enqueue(path);
+                    }
                 }
             }
-            return found;
+        }
+
+        public bool CheckChildStructuralFileExist(string fileName, string rootFileName, ref List<string> missingFiles)
+        {
+            List<string> missing = new List<string>();
+            WalkChildFiles(fileName, child =>
+            {
+                string path = Path.Combine(Path.GetDirectoryName(rootFileName), child);
+                if (File.Exists(path))
+                {
+                    return path;
+                }
+                missing.Add(child);
+                return null;
+            });
+            missingFiles.AddRange(missing);
+            return missing.Count == 0;
         }
 
         public void GetCurrentUserCheckoutFiles()

@@ -52,10 +52,12 @@ public class ImportTests
     public void Import2InStructureOnlyModeFindsChildFilesBesideTheParent()
     {
         string dir = Host.NewDir();
-        Host.WriteFile(dir, "child2.xml", "<Nodes><Node FileName=\"pin.sldprt\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"\"><Properties><P n=\"name\" v=\"pin.sldprt\"/></Properties></Node></Nodes>");
+        Host.WriteFile(dir, "wheel2.xml", "<Nodes><Node FileName=\"hub.sldprt\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"\"><Properties><P n=\"name\" v=\"hub.sldprt\"/></Properties></Node></Nodes>");
+        Host.WriteFile(dir, "child2.xml", "<Nodes><Node FileName=\"pin.sldprt\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"wheel2.xml\"><Properties><P n=\"name\" v=\"pin.sldprt\"/></Properties></Node></Nodes>");
         Host.WriteFile(dir, "top2.xml", "<Nodes><Node FileName=\"frame.sldasm\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"child2.xml\"><Properties><P n=\"name\" v=\"frame.sldasm\"/></Properties></Node></Nodes>");
         ImportContextClass context = Host.Start("[{ \"ObjectID\": 202, \"ClassID\": 1001, \"Name\": \"top2.xml\", \"File\": \"" + Path.Combine(dir, "top2.xml") + "\" }, " +
-            "{ \"ObjectID\": 203, \"ClassID\": 1001, \"Name\": \"child2.xml\", \"File\": \"" + Path.Combine(dir, "child2.xml") + "\" }]");
+            "{ \"ObjectID\": 203, \"ClassID\": 1001, \"Name\": \"child2.xml\", \"File\": \"" + Path.Combine(dir, "child2.xml") + "\" }, " +
+            "{ \"ObjectID\": 204, \"ClassID\": 1001, \"Name\": \"wheel2.xml\", \"File\": \"" + Path.Combine(dir, "wheel2.xml") + "\" }]");
         context.SetIfOnlyStructFile(true);
         object back;
 
@@ -63,6 +65,7 @@ public class ImportTests
 
         Assert.NotNull(Obj(json, "frame.sldasm"));
         Assert.NotNull(Obj(json, "pin.sldprt"));
+        Assert.NotNull(Obj(json, "hub.sldprt"));
     }
 
     static string ImportOne(ImportContextClass context, string name)
@@ -114,5 +117,8 @@ public class ImportTests
         Assert.Equal(new[] { "Drawing", "3DDocument", "Document" }, param.Entity);
         Assert.Equal(new[] { "DocumentLink" }, param.Link);
         Assert.Equal(1002, (int)Obj(json, "a.dwg")["ClassID"]);
+        context.SetAppFileType("5");
+        string simple = param.Synthesizer.WorkSimpleJson(context, "{\"targets\":[{\"partObjid\":-1,\"documentObjid\":-1,\"doc3dName\":\"/x/q.slddrw\"}]}", param.Entity, param.Link);
+        Assert.Equal(1002, (int)JObject.Parse(simple)["Objs"].Single()["ClassID"]);
     }
 }

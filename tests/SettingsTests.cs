@@ -108,6 +108,11 @@ public class SettingsTests
         Assert.Equal(Color.FromArgb(255, 255, 224), look.BgColor);
         Assert.Equal(2, look.NodeIcon.Count);
         Assert.Equal("图纸", look.Illustration);
+        foreach (uint classId in new uint[] { 1001, 1012, 1019 })
+        {
+            NodeAppenrence plain = new NodeAppenrence { NodeIcon = new List<Image>() };
+            Assert.Null(Record.Exception(() => DisplayHelper.Instance.GetNodeIcon(ResultHelper.CreateTempEntityResult("B", classId, -1), null, ref plain)));
+        }
     }
 
     static IEntityResult Entity(uint classId, params string[] properties)
