@@ -150,7 +150,7 @@ namespace SYDATO.Import.Stubs
             Queue<string> files = new Queue<string>(new[] { structureFile });
             while (files.Count > 0)
             {
-                foreach (string child in ChildFiles(files.Dequeue()).ToList())
+                foreach (string child in ChildFiles(files.Dequeue()))
                 {
                     string path = seen.Add(Path.GetFileName(child)) ? open(child) : null;
                     if (path != null)
