@@ -351,7 +351,7 @@ namespace SYDATO.Import.Common
 
             // When at most one icon was added, the first appearance of every entry whose property
             // names include "Default" is added too.
-            if (appenrence.NodeIcon == null || appenrence.NodeIcon.Count == 1)
+            if (appenrence.NodeIcon == null || appenrence.NodeIcon.Count <= 1)
             {
                 foreach (var cfg in classCfg)
                 {

@@ -802,17 +802,19 @@ namespace SYDATO.Import.Common
                         if (File.Exists(strCurPath))
                         {
                             chidxmldoc.Load(strCurPath);
+                            ListStructFileName.Add(strCurPath.ToLower());
                         }
                     }
                     else
                     {
-                        // Only paths from the top level are registered. A child reached twice
-                        // through different parents is loaded and appended again.
+                        // Every loaded child path is registered, so a child reached again
+                        // through another parent or a cycle is skipped.
                         if (ListStructFileName.IndexOf(itemname.ToLower()) >= 0)
                         {
                             continue;
                         }
                         chidxmldoc.Load(itemname);
+                        ListStructFileName.Add(itemname.ToLower());
                     }
                     XmlNodeList xmlNodeList = chidxmldoc.SelectNodes("Nodes/Node");
                     foreach (XmlNode x in xmlNodeList)

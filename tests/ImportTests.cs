@@ -53,11 +53,13 @@ public class ImportTests
     {
         string dir = Host.NewDir();
         Host.WriteFile(dir, "wheel2.xml", "<Nodes><Node FileName=\"hub.sldprt\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"\"><Properties><P n=\"name\" v=\"hub.sldprt\"/></Properties></Node></Nodes>");
-        Host.WriteFile(dir, "child2.xml", "<Nodes><Node FileName=\"pin.sldprt\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"wheel2.xml\"><Properties><P n=\"name\" v=\"pin.sldprt\"/></Properties></Node></Nodes>");
-        Host.WriteFile(dir, "top2.xml", "<Nodes><Node FileName=\"frame.sldasm\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"child2.xml\"><Properties><P n=\"name\" v=\"frame.sldasm\"/></Properties></Node></Nodes>");
+        Host.WriteFile(dir, "child2.xml", "<Nodes><Node FileName=\"pin.sldprt\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"wheel2.xml\"><Properties><P n=\"name\" v=\"pin.sldprt\"/></Properties><Relations><Node FileName=\"hub.sldprt\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"\"><Properties><P n=\"name\" v=\"hub.sldprt\"/></Properties></Node></Relations></Node></Nodes>");
+        Host.WriteFile(dir, "side2.xml", "<Nodes><Node FileName=\"side.sldasm\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"wheel2.xml\"><Properties><P n=\"name\" v=\"side.sldasm\"/></Properties><Relations><Node FileName=\"hub.sldprt\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"\"><Properties><P n=\"name\" v=\"hub.sldprt\"/></Properties></Node></Relations></Node></Nodes>");
+        Host.WriteFile(dir, "top2.xml", "<Nodes><Node FileName=\"frame.sldasm\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"child2.xml||side2.xml\"><Properties><P n=\"name\" v=\"frame.sldasm\"/></Properties></Node></Nodes>");
         ImportContextClass context = Host.Start("[{ \"ObjectID\": 202, \"ClassID\": 1001, \"Name\": \"top2.xml\", \"File\": \"" + Path.Combine(dir, "top2.xml") + "\" }, " +
             "{ \"ObjectID\": 203, \"ClassID\": 1001, \"Name\": \"child2.xml\", \"File\": \"" + Path.Combine(dir, "child2.xml") + "\" }, " +
-            "{ \"ObjectID\": 204, \"ClassID\": 1001, \"Name\": \"wheel2.xml\", \"File\": \"" + Path.Combine(dir, "wheel2.xml") + "\" }]");
+            "{ \"ObjectID\": 204, \"ClassID\": 1001, \"Name\": \"wheel2.xml\", \"File\": \"" + Path.Combine(dir, "wheel2.xml") + "\" }, " +
+            "{ \"ObjectID\": 205, \"ClassID\": 1001, \"Name\": \"side2.xml\", \"File\": \"" + Path.Combine(dir, "side2.xml") + "\" }]");
         context.SetIfOnlyStructFile(true);
         object back;
 
@@ -66,6 +68,9 @@ public class ImportTests
         Assert.NotNull(Obj(json, "frame.sldasm"));
         Assert.NotNull(Obj(json, "pin.sldprt"));
         Assert.NotNull(Obj(json, "hub.sldprt"));
+        string hub = (string)Obj(json, "hub.sldprt")["__RawID__"];
+        string[] parents = JObject.Parse(json)["Objs"].Where(o => (string)o["__RoleBRawID__"] == hub).Select(o => (string)o["__RoleARawID__"]).ToArray();
+        Assert.Equal(new[] { (string)Obj(json, "pin.sldprt")["__RawID__"], (string)Obj(json, "side.sldasm")["__RawID__"], context.RawId }.OrderBy(r => r), parents.OrderBy(r => r));
     }
 
     static string ImportOne(ImportContextClass context, string name)

@@ -108,6 +108,11 @@ public class SettingsTests
         Assert.Equal(Color.FromArgb(255, 255, 224), look.BgColor);
         Assert.Equal(2, look.NodeIcon.Count);
         Assert.Equal("图纸", look.Illustration);
+        NodeAppenrence plain3D = new NodeAppenrence { NodeIcon = new List<Image>() };
+        DisplayHelper.Instance.GetNodeIcon(ResultHelper.CreateTempEntityResult("C", 1004, -1), null, ref plain3D);
+        Assert.Single(plain3D.NodeIcon);
+        Assert.Equal(Color.Blue, plain3D.FontColor);
+        Assert.Equal("三维文档", plain3D.Illustration);
         foreach (uint classId in new uint[] { 1001, 1012, 1019 })
         {
             NodeAppenrence plain = new NodeAppenrence { NodeIcon = new List<Image>() };
