@@ -97,8 +97,10 @@ namespace SYDATO.Import.Common
                 Marshal.FreeHGlobal(_utf8Object);
 
                 // The byte length is narrowed to int, because Utf8ToStr copies exactly that many
-                // bytes.
-                return Utf8ToStr(_resutPlt, (int)_2_size);
+                // bytes. The result is read before the strategy that holds it is deleted.
+                string result = Utf8ToStr(_resutPlt, (int)_2_size);
+                DeleteRTQueryStrategy(_sg);
+                return result;
             }
 
 
@@ -108,6 +110,10 @@ namespace SYDATO.Import.Common
             /// </summary>
             private static string Utf8ToStr(IntPtr ppszNoSecurityObjectList, int bytelen)
             {
+                if (bytelen == 0)
+                {
+                    return string.Empty;
+                }
                 string returnStr = Marshal.PtrToStringAnsi(ppszNoSecurityObjectList);
                 byte[] bs = new byte[bytelen];
 
@@ -163,18 +169,22 @@ namespace SYDATO.Import.Common
                 PQuery(_utf8Object, _utf8ObjectLen, _sg, ref _resutPlt, ref _2_size);
                 Marshal.FreeHGlobal(_utf8Object);
                 // A zero length or a null result pointer returns an empty string without reading
-                // any native memory.
+                // any native memory. The strategy is deleted on every path.
                 if( _2_size == IntPtr.Zero)
                 {
+                    DeletePQueryStrategy(_sg);
                     return "";
                 } 
 
                 if( _resutPlt == IntPtr.Zero )
                 {
+                    DeletePQueryStrategy(_sg);
                     return "";
                 }
 
-                return Utf8ToStr(_resutPlt, (int)_2_size);
+                string result = Utf8ToStr(_resutPlt, (int)_2_size);
+                DeletePQueryStrategy(_sg);
+                return result;
             }
         }
     }

@@ -282,9 +282,8 @@ namespace SYDATO.Import.Common
         /// </summary>
         public void GetNodeIcon(IEntityResult entity, ILinkResult link, ref NodeAppenrence appenrence)
         {
-            TreeNodeDisplayCfg[] classCfg = null;
-            // classCfg stays null for a class with no display entry, and the loop below then
-            // throws on it.
+            // A class with no display entry has no appearances, so the node keeps its look.
+            TreeNodeDisplayCfg[] classCfg = new TreeNodeDisplayCfg[0];
             if (this.TreeNodeDisplayCfgs.ContainsKey(entity.ClassID.ToString()))
             {
                 classCfg = this.TreeNodeDisplayCfgs[entity.ClassID.ToString()];
@@ -395,7 +394,7 @@ namespace SYDATO.Import.Common
             {
                 if (imgDics.ContainsKey(appenrenceCfg.nodeicon))
                 {
-                    // NodeIcon must already be created by the caller, because Add is called on it.
+                    // NodeIcon starts as an empty list, so Add can be called on it.
                     appenrence.NodeIcon.Add(imgDics[appenrenceCfg.nodeicon]);
                 }
                 else
@@ -657,8 +656,8 @@ namespace SYDATO.Import.Common
         /// </summary>
         public void GetOPlist(object obj, OpRuleItem OpRule, ref Dictionary<string, string> value)
         {
-            // Any failure, such as a missing config key or no matching rule, which makes
-            // Description throw, sets value to null.
+            // Any failure, such as a missing config key, sets value to null. With no matching
+            // rule the ClassID and "Default" entries are looked up.
             try
             {
                 if (obj == null) { return; }
@@ -676,7 +675,7 @@ namespace SYDATO.Import.Common
                     if (folder.ObjectID > -1)
                     {
                         uint classid = folder.ClassID;
-                        string oprulename = DisplayHelper.Instance.GetEntityOpRuleValue(folder, entity, true).Description;
+                        string oprulename = DisplayHelper.Instance.GetEntityOpRuleValue(folder, entity, true)?.Description ?? string.Empty;
                         if (OpRule.Entity.ContainsKey(oprulename))
                         {
                             value = OpRule.Entity[oprulename];
@@ -699,7 +698,7 @@ namespace SYDATO.Import.Common
                 {
                     if (entity.ObjectID > -1)
                     {
-                        string oprulename = DisplayHelper.Instance.GetLinkOpRuleValue(folder, entity).Description;
+                        string oprulename = DisplayHelper.Instance.GetLinkOpRuleValue(folder, entity)?.Description ?? string.Empty;
                         if (OpRule.Link.ContainsKey(oprulename))
                         {
                             value = OpRule.Link[oprulename];

@@ -87,9 +87,8 @@ namespace SYDATO.Import.Common
                     {
                         XmlElement property = document.CreateElement("Property");
                         property.SetAttribute("name", kvp.Key);
-                        // A null property value throws here, and the whole node is then dropped
-                        // through the catch below.
-                        property.SetAttribute("value", kvp.Value.ToString());
+                        // A null property value is written as an empty one.
+                        property.SetAttribute("value", kvp.Value);
                         xmlpropertylist.AppendChild(property);
                     }
                 }

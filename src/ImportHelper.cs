@@ -361,10 +361,21 @@ namespace SYDATO.Import.Common
             }
 
             // Remove takes out the first entry equal to the single xml path. A ';'-joined entry
-            // that only contains that path is left in place.
+            // that only contains that path is left in place. The template and the type at its
+            // place go with it, unless that list is no longer than the names (a type that was the
+            // path itself went above).
             foreach (string itemDel in xmlnames)
             {
+                int index = filenames.IndexOf(itemDel);
                 filenames.Remove(itemDel);
+                if (index >= 0 && templatenames.Count > filenames.Count)
+                {
+                    templatenames.RemoveAt(index);
+                }
+                if (index >= 0 && filetypes.Count > filenames.Count)
+                {
+                    filetypes.RemoveAt(index);
+                }
             }
 
             string extractXmlResultList = string.Empty;
@@ -373,6 +384,11 @@ namespace SYDATO.Import.Common
             if (!context.GetIfOnlyStructFile())
             {
                 extractXmlResultList = Extract(context, filetypes.ToArray(), filenames.ToArray(), templatenames.ToArray(), options);
+                // Extract returns null on failure, which ends the import as it does in Import.
+                if (extractXmlResultList == null)
+                {
+                    return string.Empty;
+                }
             }
             #region 读取包含的结构XML文件
             IStructuralFileHelper sh = ImportInterface.Instance.get_StructuralFileHelper("");

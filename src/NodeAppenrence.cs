@@ -23,7 +23,7 @@ namespace SYDATO.Import.Common
         /// <summary>
         /// 图标
         /// </summary>
-        public List<Image> NodeIcon { get; set; }
+        public List<Image> NodeIcon { get; set; } = new List<Image>();
 
         /// <summary>
         /// 描述

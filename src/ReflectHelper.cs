@@ -432,7 +432,7 @@ namespace SYDATO.Import.Common
             catch (Exception ex)
             {
                 CLog.WriteLog(new StackTrace(new StackFrame(true)), ex.Message);
-                return default(T);
+                throw ex;
             }
 
         }
@@ -516,6 +516,10 @@ namespace SYDATO.Import.Common
         /// </summary>
         static string Utf8ToStr(IntPtr ppszNoSecurityObjectList, int bytelen)
         {
+                if (bytelen == 0)
+                {
+                    return string.Empty;
+                }
 
                 string strFromInterface = Marshal.PtrToStringAnsi(ppszNoSecurityObjectList);
 
@@ -721,6 +725,8 @@ namespace SYDATO.Import.Common
                     ReflectHelper.FreeLibrary(dllModule);
                     return ret;
                 }
+                Freestring free = (Freestring)Marshal.GetDelegateForFunctionPointer(freehandle, typeof(Freestring));
+                free(_parameter4);
                 ReflectHelper.FreeLibrary(dllModule);
             }
             catch (Exception ex)

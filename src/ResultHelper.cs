@@ -660,8 +660,9 @@ namespace SYDATO.Import.Common
             {
                 // Entities that repeat the target (same ClassID and ObjectID, with an ObjectID of
                 // zero or more) are collected here and then dropped from the list. The target
-                // itself is returned separately and is not part of the objects.
-                if (rootEntityResult.ClassID == er.ClassID && rootEntityResult.ObjectID == er.ObjectID && er.ObjectID > -1)
+                // itself is returned separately and is not part of the objects. Without a target
+                // nothing is dropped or rewritten, and null is returned.
+                if (rootEntityResult != null && rootEntityResult.ClassID == er.ClassID && rootEntityResult.ObjectID == er.ObjectID && er.ObjectID > -1)
                 {
                     entitylist.Add(er);
                 }
@@ -704,12 +705,12 @@ namespace SYDATO.Import.Common
                 // Links that name the target by ClassID and ObjectID are rewritten to use the
                 // target's RawID. After this, self-links and target links can be found by
                 // comparing RawIDs alone.
-                if (rootEntityResult.ClassID == link.RoleAClassID && rootEntityResult.ObjectID == link.RoleAID && link.RoleAID > -1)
+                if (rootEntityResult != null && rootEntityResult.ClassID == link.RoleAClassID && rootEntityResult.ObjectID == link.RoleAID && link.RoleAID > -1)
                 {
                     link.RoleARawID = rootEntityResult.RawID;
                 }
 
-                if (rootEntityResult.ClassID == link.RoleBClassID && rootEntityResult.ObjectID == link.RoleBID && link.RoleBID > -1)
+                if (rootEntityResult != null && rootEntityResult.ClassID == link.RoleBClassID && rootEntityResult.ObjectID == link.RoleBID && link.RoleBID > -1)
                 {
                     link.RoleBRawID = rootEntityResult.RawID;
                 }

@@ -1,6 +1,6 @@
 // Stand-in for a CAD extractor plug-in (the real ones drive a CAD system): for each file of the
-// ExtractPatameter it writes a Node with what it reads from the file itself (name, extension, size),
-// saves that XML beside the file and reports it as "path;true".
+// ExtractPatameter it writes a Node with the type and template it was given and what it reads from
+// the file itself (name, extension, size), saves that XML beside the file and reports it as "path;true".
 using System.Collections.Generic;
 using System.IO;
 using System.Xml;
@@ -20,7 +20,7 @@ namespace SYDATO.Import.Stubs
             {
                 XmlDocument one = new XmlDocument();
                 one.AppendChild(one.CreateElement("Nodes"));
-                one.DocumentElement.AppendChild(CreateNode(one, (string)file["FileName"]));
+                one.DocumentElement.AppendChild(CreateNode(one, file));
                 string xmlFile = (string)file["FileName"] + ".xml";
                 one.Save(xmlFile);
                 saved.Add(xmlFile + ";true");
@@ -30,14 +30,17 @@ namespace SYDATO.Import.Stubs
             structuralFiles = string.Join("||", saved);
         }
 
-        private static XmlElement CreateNode(XmlDocument doc, string fileName)
+        private static XmlElement CreateNode(XmlDocument doc, JToken file)
         {
+            string fileName = (string)file["FileName"];
             FileInfo fi = new FileInfo(fileName);
             XmlElement node = doc.CreateElement("Node");
             node.SetAttribute("FileName", fileName);
             node.SetAttribute("DocumentType", ImportHelper.GetMetaname(fileName));
             node.SetAttribute("ConfigName", string.Empty);
             node.SetAttribute("ChildFile", string.Empty);
+            node.SetAttribute("FileType", (string)file["FileType"]);
+            node.SetAttribute("TemplateName", (string)file["TemplateName"]);
             XmlElement properties = doc.CreateElement("Properties");
             node.AppendChild(properties);
             string[,] values = { { "name", fi.Name }, { "FileExt", fi.Extension.TrimStart('.') }, { "Size", fi.Length.ToString() } };

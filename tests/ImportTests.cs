@@ -73,6 +73,25 @@ public class ImportTests
         Assert.Equal(new[] { (string)Obj(json, "pin.sldprt")["__RawID__"], (string)Obj(json, "side.sldasm")["__RawID__"], context.RawId }.OrderBy(r => r), parents.OrderBy(r => r));
     }
 
+    [Fact]
+    public void Import2TakesAStructureFileOutOfTheListWithItsTypeAndTemplateAndStopsWhenExtractionFails()
+    {
+        ImportContextClass context = Host.Start();
+        string dir = Host.NewDir();
+        string xml = Host.WriteFile(dir, "s.xml", "<Nodes><Node FileName=\"gear.sldprt\" DocumentType=\"3DDocument\" ConfigName=\"\" ChildFile=\"\"><Properties><P n=\"name\" v=\"gear.sldprt\"/></Properties></Node></Nodes>");
+        List<string> files = new List<string> { Host.WriteFile(dir, "a.dwg", "drawing"), xml, Host.WriteFile(dir, "b.sldprt", "part") };
+        List<string> missing = new List<string> { xml, Path.Combine(dir, "gone.dwg") };
+        object back;
+
+        string json = ImportHelper.Instance.Import2(context, files.Select(ImportHelper.MatchFileTypeByFileName).ToList(), files, new List<string> { "", "", "A3" }, new List<object>(), new string[0], out back);
+        string failed = ImportHelper.Instance.Import2(context, new List<string> { "", "3" }, missing, new List<string> { "", "" }, new List<object>(), new string[0], out back);
+
+        Assert.Equal("5", (string)Obj(json, "b.sldprt")["FileType"]);
+        Assert.Equal("A3", (string)Obj(json, "b.sldprt")["TemplateName"]);
+        Assert.NotNull(Obj(json, "gear.sldprt"));
+        Assert.Equal("", failed);
+    }
+
     static string ImportOne(ImportContextClass context, string name)
     {
         string file = Host.WriteFile(Host.NewDir(), name, "content");

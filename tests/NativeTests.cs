@@ -25,7 +25,7 @@ public class NativeTests
 
         Assert.Equal("SynthesizerStub", synthesizer.GetType().Name);
         Assert.Equal(1002, (int)JObject.Parse(json)["Objs"][0]["ClassID"]);
-        Assert.Null(ReflectHelper.InvokeMethod<string>(type, "NoSuchMethod", new object[0]));
+        Assert.Throws<MissingMethodException>(() => ReflectHelper.InvokeMethod<string>(type, "NoSuchMethod", new object[0]));
         Assert.Throws<MissingMethodException>(() => ReflectHelper.InvokeMethod(type, "NoSuchMethod", new object[0]));
         Assert.StartsWith("加载类型失败：SYDATO.Import.Stubs.Missing", Assert.Throws<Exception>(() => ReflectHelper.CreateType("SYDATO.Import.Stubs.Missing", "SYDATO.Import.Stubs")).Message);
     }

@@ -97,6 +97,9 @@ public class ResultTests
         EntityResult b = Entity("B", 1002, -1), d = Entity("D", 1002, -1);
 
         Assert.Equal(0, Integrity("{}"));
+        JObject noTarget = JObject.Parse(Json(new IEntityResult[] { b, d }, new[] { Link(b, d) }));
+        noTarget.Remove("Target");
+        Assert.Equal(0, Integrity(noTarget.ToString()));
         Assert.Equal(1, Integrity(Json(new IEntityResult[0], new[] { Link(unstored, Entity("X", 1012, 1)) })));
         Assert.Equal(2, Integrity(Json(new IEntityResult[] { b, d }, new[] { Link(target, b) })));
         Assert.Equal(3, Integrity(Json(new IEntityResult[] { b }, new[] { Link(target, b) })));

@@ -108,12 +108,12 @@ public class SettingsTests
         Assert.Equal(Color.FromArgb(255, 255, 224), look.BgColor);
         Assert.Equal(2, look.NodeIcon.Count);
         Assert.Equal("图纸", look.Illustration);
-        NodeAppenrence plain3D = new NodeAppenrence { NodeIcon = new List<Image>() };
+        NodeAppenrence plain3D = new NodeAppenrence();
         DisplayHelper.Instance.GetNodeIcon(ResultHelper.CreateTempEntityResult("C", 1004, -1), null, ref plain3D);
         Assert.Single(plain3D.NodeIcon);
         Assert.Equal(Color.Blue, plain3D.FontColor);
         Assert.Equal("三维文档", plain3D.Illustration);
-        foreach (uint classId in new uint[] { 1001, 1012, 1019 })
+        foreach (uint classId in new uint[] { 1001, 1012, 1019, 1006 })
         {
             NodeAppenrence plain = new NodeAppenrence { NodeIcon = new List<Image>() };
             Assert.Null(Record.Exception(() => DisplayHelper.Instance.GetNodeIcon(ResultHelper.CreateTempEntityResult("B", classId, -1), null, ref plain)));
@@ -142,13 +142,17 @@ public class SettingsTests
         other.PropertiesDic["ConfigName"] = "default";
         OpRuleItem opRule = new OpRuleItem
         {
-            Entity = new Dictionary<string, Dictionary<string, string>> { { "UpdateDrawing", new Dictionary<string, string> { { "Checkin", "1" } } } },
+            Entity = new Dictionary<string, Dictionary<string, string>> { { "UpdateDrawing", new Dictionary<string, string> { { "Checkin", "1" } } }, { "Default", new Dictionary<string, string> { { "Checkin", "0" } } } },
             Link = new Dictionary<string, Dictionary<string, string>> { { "1006", new Dictionary<string, string> { { "Link", "keep" } } } }
         };
-        Dictionary<string, string> entityOp = null, linkOp = null;
+        Dictionary<string, string> entityOp = null, linkOp = null, defaultOp = null, classOp = null;
+        ILinkResult unmatched = ResultHelper.NewLinkResult(drawing, drawing, 1006);
+        unmatched.ObjectID = 4;
 
         DisplayHelper.Instance.GetOPlist(new List<object> { Entity(1002, "state", "1"), first, (int)EnumImportMode.EntityImport }, opRule, ref entityOp);
         DisplayHelper.Instance.GetOPlist(new List<object> { drawing, first, (int)EnumImportMode.LinkImport }, opRule, ref linkOp);
+        DisplayHelper.Instance.GetOPlist(new List<object> { drawing, first, (int)EnumImportMode.EntityImport }, opRule, ref defaultOp);
+        DisplayHelper.Instance.GetOPlist(new List<object> { drawing, unmatched, (int)EnumImportMode.LinkImport }, opRule, ref classOp);
 
         Assert.Equal("NewDrawing", DisplayHelper.Instance.GetEntityOpRuleValue(Entity(1002, "state", "0", "FileExt", "DWG"), null).Description);
         Assert.Null(DisplayHelper.Instance.GetEntityOpRuleValue(drawing, null));
@@ -157,5 +161,7 @@ public class SettingsTests
         Assert.Equal("DrawingLink", DisplayHelper.Instance.GetLinkOpRuleValue(drawing, other).Description);
         Assert.Equal("1", entityOp["Checkin"]);
         Assert.Equal("keep", linkOp["Link"]);
+        Assert.Equal("0", defaultOp["Checkin"]);
+        Assert.Same(linkOp, classOp);
     }
 }

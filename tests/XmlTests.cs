@@ -104,17 +104,17 @@ public class XmlTests
     }
 
     [Fact]
-    public void ExtractResultToElementWritesTheTreeAndDropsANodeThatFails()
+    public void ExtractResultToElementWritesTheTreeAndANullValueAsEmpty()
     {
         ExtractResult root = new ExtractResult("/x/a.sldasm", "Default", "5", "Assembly", "3DDocument");
         root.Properties = new Dictionary<string, string> { { "name", "a" } };
-        ExtractResult bad = new ExtractResult("/x/b.sldprt", "", "5", "Part", "3DDocument") { Properties = new Dictionary<string, string> { { "v", null } } };
-        root.Children = new List<ExtractResult> { new ExtractResult("/x/c.sldprt", "", "5", "Part", "3DDocument"), bad };
+        ExtractResult unset = new ExtractResult("/x/b.sldprt", "", "5", "Part", "3DDocument") { Properties = new Dictionary<string, string> { { "v", null } } };
+        root.Children = new List<ExtractResult> { new ExtractResult("/x/c.sldprt", "", "5", "Part", "3DDocument"), unset };
 
         XmlElement element = root.ToElement(new XmlDocument());
 
         Assert.Equal("a", element.SelectSingleNode("Properties/Property[@name='name']/@value").Value);
-        Assert.Equal("/x/c.sldprt", element.SelectSingleNode("Relations/Node/@FileName").Value);
-        Assert.Single(element.SelectNodes("Relations/Node").Cast<XmlNode>());
+        Assert.Equal(new[] { "/x/c.sldprt", "/x/b.sldprt" }, element.SelectNodes("Relations/Node/@FileName").Cast<XmlNode>().Select(n => n.Value));
+        Assert.Equal("", element.SelectSingleNode("Relations/Node/Properties/Property[@name='v']/@value").Value);
     }
 }
