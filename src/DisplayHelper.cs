@@ -315,13 +315,13 @@ namespace SYDATO.Import.Common
                         {
                             break;
                         }
-                        // Maps stored flags to config wording, e.g. "1" against "true" counts as a
-                        // match.
-                        if (objvalue == "0" && cfgvalue.ToLower() == "false")
+                        // Maps stored flags to config wording, e.g. "1" against "true" or "!true"
+                        // counts as "True".
+                        if (objvalue == "0" && cfgvalue.ToLower().TrimStart('!') == "false")
                         {
                             objvalue = "False";
                         }
-                        if (objvalue == "1" && cfgvalue.ToLower() == "true")
+                        if (objvalue == "1" && cfgvalue.ToLower().TrimStart('!') == "true")
                         {
                             objvalue = "True";
                         }
@@ -371,10 +371,11 @@ namespace SYDATO.Import.Common
             if (!string.IsNullOrWhiteSpace(appenrenceCfg.fontcolor))
             {
                 var fontColor = Color.Black;
-                // Color.Black never equals Transparent, so the configured colour is always used.
-                if (fontColor != Color.Transparent)
+                // A colour that fails to parse comes back Transparent and leaves the default.
+                var cfgFontColor = this.GetColor(appenrenceCfg.fontcolor);
+                if (cfgFontColor != Color.Transparent)
                 {
-                    fontColor = this.GetColor(appenrenceCfg.fontcolor);
+                    fontColor = cfgFontColor;
                 }
                 appenrence.FontColor = fontColor;
             }
@@ -382,9 +383,10 @@ namespace SYDATO.Import.Common
             if (!string.IsNullOrWhiteSpace(appenrenceCfg.bgcolor))
             {
                 var backColor = SystemColors.Window;
-                if (backColor != Color.Transparent)
+                var cfgBackColor = this.GetColor(appenrenceCfg.bgcolor);
+                if (cfgBackColor != Color.Transparent)
                 {
-                    backColor = this.GetColor(appenrenceCfg.bgcolor);
+                    backColor = cfgBackColor;
                 }
                 appenrence.BgColor = backColor;
             }

@@ -480,15 +480,17 @@ namespace SYDATO.Import.Common
         /// <returns></returns>
         public string GetExtractOPsbyKey(string key)
         {
-            // The default "0" only applies when the options are null. TryGetValue sets result to
-            // null when the key is missing, so a missing key returns null.
+            // The default "0" applies when the options are null or lack the key.
             string result = "0";
             if (extractOPs == null)
             {
                 CLog.WriteLog(new System.Diagnostics.StackTrace(new System.Diagnostics.StackFrame(true)), String.Format("Class：{0} mothde：{1} Err： {2}", "ImportContextClass", "GetExtractOPsbyKey", "extractOPs is null"));
                 return result;
             } 
-            extractOPs.TryGetValue(key, out result);
+            if (!extractOPs.TryGetValue(key, out result))
+            {
+                result = "0";
+            }
             return result;
         }
         public object GetProperty(string propertyName)
@@ -601,7 +603,7 @@ namespace SYDATO.Import.Common
             {
                 this.SelectFolders = null;
             }
-            this.SelectFolders = _SelectFolders;
+            this.selectFolders = _SelectFolders;
         }
         public void SetFolders(string[] folders)
         {

@@ -65,6 +65,12 @@ namespace SYDATO.Import.Common
             {
                 ret = "3DDocument";
             }
+            else if (extension == "")
+            {
+                // An empty extension is part of every list below, so a name without one stays a
+                // Document.
+                ret = "Document";
+            }
             else if ((sDrawingExtensions.Contains(extension)))
             {
                 ret = "Drawing";

@@ -110,7 +110,7 @@ public class RuleTests
         Assert.True(Directory.Exists(CommonString.TempImportDir));
         Assert.Equal(Path.Combine(JsonConfig.jsonbase.ConfigRoot, "SydatoVault", "Extract/Config"), CommonString.JsonDirectory);
         Assert.Equal("1", context.GetExtractOPsbyKey("ExtractSpeedpak"));
-        Assert.Null(context.GetExtractOPsbyKey("NoSuchOption"));
+        Assert.Equal("0", context.GetExtractOPsbyKey("NoSuchOption"));
     }
 
     [Fact]
