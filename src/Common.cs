@@ -74,7 +74,7 @@ namespace SYDATO.Import.Common
             /// </summary>
             public static string ExternalFunctionCall4NodeTreeRQ(uint classId, uint objId, string utf8role)
             {
-                IntPtr _resutPlt = new IntPtr(0);
+                IntPtr _resutPlt = IntPtr.Zero;
 
                 string strJson = "{\"ClassID\":" + classId + ",\"ObjectID\":" + objId + "}";
 
@@ -91,7 +91,7 @@ namespace SYDATO.Import.Common
                 int _utf8ObjectLen = 0;
                 strToUtf8(strJson, out _utf8Object, out _utf8ObjectLen);
 
-                IntPtr _2_size = new IntPtr(0);
+                IntPtr _2_size = IntPtr.Zero;
                 // The native call fills in both the result pointer and the result byte length.
                 RTQuery(_utf8Object, _utf8ObjectLen, _sg, ref _resutPlt, ref _2_size);
                 Marshal.FreeHGlobal(_utf8Object);
@@ -114,7 +114,6 @@ namespace SYDATO.Import.Common
                 {
                     return string.Empty;
                 }
-                string returnStr = Marshal.PtrToStringAnsi(ppszNoSecurityObjectList);
                 byte[] bs = new byte[bytelen];
 
                 // The bytes are copied into a managed array before decoding, so the returned
@@ -140,7 +139,7 @@ namespace SYDATO.Import.Common
             */
             public static string ExternalFunctionCall4NodeTreePQ(int classId, int objId, string behavior, string method)
             {
-                IntPtr _resutPlt = new IntPtr(0);
+                IntPtr _resutPlt = IntPtr.Zero;
 
                 // The int ids are written in decimal. A negative id appears with its minus sign,
                 // e.g. -1 gives "ObjectID":-1.
@@ -165,7 +164,7 @@ namespace SYDATO.Import.Common
                 int _utf8ObjectLen = 0;
                 strToUtf8(strJson, out _utf8Object, out _utf8ObjectLen);
 
-                IntPtr _2_size = new IntPtr(0);
+                IntPtr _2_size = IntPtr.Zero;
                 PQuery(_utf8Object, _utf8ObjectLen, _sg, ref _resutPlt, ref _2_size);
                 Marshal.FreeHGlobal(_utf8Object);
                 // A zero length or a null result pointer returns an empty string without reading

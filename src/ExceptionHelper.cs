@@ -2,8 +2,6 @@ using System;
 
 namespace SYDATO.Import.Common
 {
-    using System;
-
     public class ExceptionHelper
     {
         /// <summary>

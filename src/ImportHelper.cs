@@ -518,7 +518,6 @@ namespace SYDATO.Import.Common
 
         private string DoExtract2(ReflectItem item, string parameter, ref string xmlFileName)
         {
-            string xmlResult = string.Empty;
             return ReflectHelper.ExternalFunctionCall(item.FilePath,item.MethodName, parameter);
         }
 
@@ -618,7 +617,6 @@ namespace SYDATO.Import.Common
 
         private string DoSynthesize2(ReflectItem item, string parameter, string xmlResult)
         {
-            string json = string.Empty;
             return ReflectHelper.ExternalFunctionCall(item.FilePath,item.MethodName, parameter);
         }
 
@@ -1071,10 +1069,9 @@ namespace SYDATO.Import.Common
             {
                 dic.Add("__Keys__", this.KeyWord);
             }
-            // The helper's result is cast to Dictionary<string, object>, and any other type
-            // throws. A property named like a fixed key such as "ClassID" makes Add throw on the
+            // A property named like a fixed key such as "ClassID" makes Add throw on the
             // duplicate.
-            Dictionary<string, object> proDic = (Dictionary<string, object>)ImportInterface.Instance.get_LinkResultHelper("").GetProperties(ClassID, this.PropertiesDic);
+            Dictionary<string, object> proDic = ImportInterface.Instance.get_LinkResultHelper("").GetProperties(ClassID, this.PropertiesDic);
             foreach (KeyValuePair<string, object> pair in proDic)
             {
                 dic.Add(pair.Key, pair.Value);

@@ -521,13 +521,11 @@ namespace SYDATO.Import.Common
                     return string.Empty;
                 }
 
-                string strFromInterface = Marshal.PtrToStringAnsi(ppszNoSecurityObjectList);
-
                 byte[] arrUTF = new Byte[bytelen];
 
                 Marshal.Copy(ppszNoSecurityObjectList, arrUTF, 0, bytelen);
 
-                strFromInterface = Encoding.UTF8.GetString(arrUTF);
+                string strFromInterface = Encoding.UTF8.GetString(arrUTF);
 
             return strFromInterface;
         }
@@ -569,7 +567,6 @@ namespace SYDATO.Import.Common
                 int parameterLen = 0;
                 strToUtf8(parameter, out _parameter, out parameterLen);
                 IntPtr _resultPtr;
-                IntPtr _result = new IntPtr(0);
                 _resultPtr = externalFunction(_parameter, parameterLen);
                 Marshal.FreeHGlobal(_parameter);
                 // The result is NUL-terminated; it must be read before FreeString releases it.
@@ -618,7 +615,7 @@ namespace SYDATO.Import.Common
                 IntPtr _parameter;
                 int parameterLen = 0;
                 strToUtf8(parameter, out _parameter, out parameterLen);
-                IntPtr _resultLen = new IntPtr(0);
+                IntPtr _resultLen = IntPtr.Zero;
                 IntPtr _resultPtr = externalFunction(_parameter, parameterLen, ref _resultLen);
                 Marshal.FreeHGlobal(_parameter);
                 // Must be decoded before FreeString releases the native buffer.
@@ -664,7 +661,7 @@ namespace SYDATO.Import.Common
                 int parameterLen = 0, parameter2Len = 0;
                 strToUtf8(parameter, out _parameter, out parameterLen);
                 strToUtf8(parameter2, out _parameter2, out parameter2Len);
-                IntPtr _resultLen = new IntPtr(0);
+                IntPtr _resultLen = IntPtr.Zero;
                 IntPtr _resultPtr = externalFunction(_parameter, parameterLen, _parameter2, parameter2Len, ref _resultLen);
 
                 Marshal.FreeHGlobal(_parameter);
@@ -709,7 +706,7 @@ namespace SYDATO.Import.Common
                 strToUtf8(parameter, out _parameter, out parameterLen);
                 strToUtf8(parameter2, out _parameter2, out parameter2Len);
                 strToUtf8(parameter3, out _parameter3, out parameter3Len);
-                IntPtr _resultLen = new IntPtr(0);
+                IntPtr _resultLen = IntPtr.Zero;
                 // Result length comes back as a pointer-sized value, cast to int for decoding.
                 externalFunction(_parameter, parameterLen, _parameter2, parameter2Len, _parameter3, parameter3Len, ref _parameter4, ref _resultLen);
 

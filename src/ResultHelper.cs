@@ -210,10 +210,6 @@ namespace SYDATO.Import.Common
                         {
                             continue;
                         }
-                        if (links[k] == null)
-                        {
-                            continue;
-                        }
                         ILinkResult lkresult = links[k];
                         if (lkresult == null)
                         {
@@ -521,17 +517,16 @@ namespace SYDATO.Import.Common
                             }
                         }
                     }
-                    var tempIEntityResult = item;
                     // An entity named on either side of any link is removed from result. So only
                     // entities that stand alone, with no links at all, can still count toward the
                     // result.
-                    if (listLinks.Any(t => t.RoleBRawID == tempIEntityResult.RawID))
+                    if (listLinks.Any(t => t.RoleBRawID == item.RawID))
                     {
                         result.Remove(item);
                     }
                     else
                     {
-                        if (listLinks.Any(t => t.RoleARawID == tempIEntityResult.RawID))
+                        if (listLinks.Any(t => t.RoleARawID == item.RawID))
                         {
                             result.Remove(item);
                         }
@@ -542,12 +537,11 @@ namespace SYDATO.Import.Common
             {
                 if (itemLink != null)
                 {
-                    var itemLinktemp = itemLink;
-                    bool roleBisdelete = listEntity.Any(t => t.RawID == itemLinktemp.RoleBRawID);
+                    bool roleBisdelete = listEntity.Any(t => t.RawID == itemLink.RoleBRawID);
                     // A link is removed when its RoleB entity is in the list and either its RoleA
                     // is the target or its RoleA entity is also in the list. Links whose RoleB is
                     // not among the entities stay.
-                    if ((itemLinktemp.RoleARawID == targetObj.RawID && roleBisdelete) || (roleBisdelete && listEntity.Any(t => t.RawID == itemLinktemp.RoleARawID)))
+                    if ((itemLink.RoleARawID == targetObj.RawID && roleBisdelete) || (roleBisdelete && listEntity.Any(t => t.RawID == itemLink.RoleARawID)))
                     {
                         if (result.Contains(itemLink))
                         {
@@ -671,10 +665,9 @@ namespace SYDATO.Import.Common
                 er.parentList.Clear();
             }
 
-            foreach (IEntityResult item in entitylist)
+            foreach (IEntityResult itemLeftEntity in entitylist)
             {
                 //将 根实体从 实体列表中删除
-                IEntityResult itemLeftEntity = item;
                 entities.Remove(itemLeftEntity);
                 // When a removed copy of the target was marked as root, the root mark passes to
                 // its direct RoleB children. After this they are the roots from which the cycle
@@ -862,7 +855,7 @@ namespace SYDATO.Import.Common
                     bool ifauthorization = true;
                     bool ifCheckoutByOther = false;
                     bool checkoutBySame = true;
-                    if (!docHelper.AuthorizationJudge((uint)itemJudge.ClassID, itemJudge.ObjectID, isCheckin,
+                    if (!docHelper.AuthorizationJudge(itemJudge.ClassID, itemJudge.ObjectID, isCheckin,
                           ref designStep,
                           ref ifauthorization,
                           ref ifCheckoutByOther,
@@ -914,7 +907,7 @@ namespace SYDATO.Import.Common
                             //提示：名称1图纸名称您无操作权限
                             strHandle = JsonConfig.Language.Instance[EngListname] + strHandle + JsonConfig.Language.Instance[No_operation_privilege];
                         }
-                        MessageManager.SendMessageToWindow(JsonConfig.Language.Instance[Warning], strHandle, (MessageManager.MessageType)(SYDATO.Import.Log.MessageManager.MessageType.DocCheckin | SYDATO.Import.Log.MessageManager.MessageType.Display | SYDATO.Import.Log.MessageManager.MessageType.Log));
+                        MessageManager.SendMessageToWindow(JsonConfig.Language.Instance[Warning], strHandle, MessageManager.MessageType.DocCheckin | MessageManager.MessageType.Display | MessageManager.MessageType.Log);
                     }
                 }
             }
@@ -960,7 +953,7 @@ namespace SYDATO.Import.Common
                 IEntityResult endbRoleEntity = entities.FirstOrDefault(t => t.ObjectID == itemDel.RoleAID);
                 if (endbRoleEntity == null)
                 {
-                    MessageManager.SendMessageToWindow(JsonConfig.Language.Instance[Warning], JsonConfig.Language.Instance[EnglisnameId] + itemDel.RoleAID + JsonConfig.Language.Instance[Data_has_the_same_name_file], (MessageManager.MessageType)(SYDATO.Import.Log.MessageManager.MessageType.DocCheckin | SYDATO.Import.Log.MessageManager.MessageType.Display | SYDATO.Import.Log.MessageManager.MessageType.Log));
+                    MessageManager.SendMessageToWindow(JsonConfig.Language.Instance[Warning], JsonConfig.Language.Instance[EnglisnameId] + itemDel.RoleAID + JsonConfig.Language.Instance[Data_has_the_same_name_file], MessageManager.MessageType.DocCheckin | MessageManager.MessageType.Display | MessageManager.MessageType.Log);
                     continue;
                 }
                 if (endbRoleEntity.PropertiesDic.ContainsKey("__Authorization__") && endbRoleEntity.PropertiesDic["__Authorization__"].ToString() == "False")
@@ -1064,7 +1057,7 @@ namespace SYDATO.Import.Common
                     var ifauthorization = true;
                     var ifCheckoutByOther = false;
                     var checkoutBySame = true;
-                    if (!docHelper.AuthorizationJudge((uint)itemJudge.ClassID, itemJudge.ObjectID, isCheckin,
+                    if (!docHelper.AuthorizationJudge(itemJudge.ClassID, itemJudge.ObjectID, isCheckin,
                           ref designStep,
                           ref ifauthorization,
                           ref ifCheckoutByOther,
@@ -1090,7 +1083,7 @@ namespace SYDATO.Import.Common
                         // Locked part classes are followed only over link class 1037 into classes
                         // 1019 and 55150 (widened to 1068 after the first step). Other locked
                         // entities are followed over all links.
-                        if (FileClassHelper.PartClassId().Contains((uint)itemJudge.ClassID))
+                        if (FileClassHelper.PartClassId().Contains(itemJudge.ClassID))
                         {
                             if (!lockEntities.Contains(itemJudge))
                             {
@@ -1129,7 +1122,7 @@ namespace SYDATO.Import.Common
                             //提示：名称1图纸名称您无操作权限
                             strHandle = JsonConfig.Language.Instance[EngListname] + strHandle + JsonConfig.Language.Instance[No_operation_privilege];
                         }
-                        MessageManager.SendMessageToWindow(JsonConfig.Language.Instance[Warning], strHandle, (MessageManager.MessageType)(SYDATO.Import.Log.MessageManager.MessageType.DocCheckin | SYDATO.Import.Log.MessageManager.MessageType.Display | SYDATO.Import.Log.MessageManager.MessageType.Log));
+                        MessageManager.SendMessageToWindow(JsonConfig.Language.Instance[Warning], strHandle, MessageManager.MessageType.DocCheckin | MessageManager.MessageType.Display | MessageManager.MessageType.Log);
                     }
                 }
             }

@@ -375,8 +375,7 @@ namespace SYDATO.Import.Common
                 // root "0002" gets "I0002L0003".
                 if (!ni.Properties.ContainsKey("iLEVEL"))
                 {
-                    var tttempworkpartLevel = string.Format("{0}", iLEVEL);
-                    ni.Properties.Add("iLEVEL", tttempworkpartLevel);
+                    ni.Properties.Add("iLEVEL", string.Format("{0}", iLEVEL));
                 }
 
 
@@ -446,7 +445,6 @@ namespace SYDATO.Import.Common
                 n2n.BOMGUID = bomguid;
 
                 XmlNodeList relationNodeLst1;
-                Node2Node Nnn = n2n;
 
                 if (parentIs2D)
                 {
@@ -470,16 +468,15 @@ namespace SYDATO.Import.Common
                     relationProp.Add("SeqLeveL", seqLevel);
                 }
 
-                Nnn.Properties = relationProp;
-                links.Add(Nnn);
+                n2n.Properties = relationProp;
+                links.Add(n2n);
 
                 // 递归调用解析子节点
                 relationNodeLst1 = node.SelectNodes("Relations/Node");
                 int itemI = 1;
 
                 // Each parent occurrence gets a new BOM GUID, which groups its children's links.
-                Guid tempguid = Guid.NewGuid();
-                bomguid = tempguid.ToString();
+                bomguid = Guid.NewGuid().ToString();
                 List<XmlNode> xnLst = new List<XmlNode>();
 
                 foreach (XmlNode xn in relationNodeLst1)
