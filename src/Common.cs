@@ -42,7 +42,7 @@ namespace SYDATO.Import.Common
 
             /// RTQuery 对象查询的实际执行过程. 输出结果为 Utf8ToStr(ppszNoSecurityObjectList)
             [DllImport("EAPCIQuery.dll")]
-            public static extern void RTQuery(IntPtr   _begin_utf8, int _begin_utf8_len, IntPtr sg, ref IntPtr _result, ref IntPtr _resutPlt_len);
+            public static extern void RTQuery(IntPtr   _begin_utf8, int _begin_utf8_len, IntPtr sg, ref IntPtr _result, ref IntPtr _resultLen);
 
 
             ///调用QuaryEngine返回PS查询的函数
@@ -64,7 +64,7 @@ namespace SYDATO.Import.Common
 
             /// PQuery 对象查询的实际执行过程. 输出结果为 Utf8ToStr(ppszNoSecurityObjectList)
             [DllImport("EAPCIQuery.dll")]
-            public static extern void PQuery(IntPtr _begin, int _begin_len, IntPtr sg, ref IntPtr _result, ref IntPtr _resutPlt_len);
+            public static extern void PQuery(IntPtr _begin, int _begin_len, IntPtr sg, ref IntPtr _result, ref IntPtr _resultLen);
 
 
             /// <summary>
@@ -74,7 +74,7 @@ namespace SYDATO.Import.Common
             /// </summary>
             public static string ExternalFunctionCall4NodeTreeRQ(uint classId, uint objId, string utf8role)
             {
-                IntPtr _resutPlt = IntPtr.Zero;
+                IntPtr _resultPtr = IntPtr.Zero;
 
                 string strJson = "{\"ClassID\":" + classId + ",\"ObjectID\":" + objId + "}";
 
@@ -91,14 +91,14 @@ namespace SYDATO.Import.Common
                 int _utf8ObjectLen = 0;
                 strToUtf8(strJson, out _utf8Object, out _utf8ObjectLen);
 
-                IntPtr _2_size = IntPtr.Zero;
+                IntPtr _resultLen = IntPtr.Zero;
                 // The native call fills in both the result pointer and the result byte length.
-                RTQuery(_utf8Object, _utf8ObjectLen, _sg, ref _resutPlt, ref _2_size);
+                RTQuery(_utf8Object, _utf8ObjectLen, _sg, ref _resultPtr, ref _resultLen);
                 Marshal.FreeHGlobal(_utf8Object);
 
                 // The byte length is narrowed to int, because Utf8ToStr copies exactly that many
                 // bytes. The result is read before the strategy that holds it is deleted.
-                string result = Utf8ToStr(_resutPlt, (int)_2_size);
+                string result = Utf8ToStr(_resultPtr, (int)_resultLen);
                 DeleteRTQueryStrategy(_sg);
                 return result;
             }
@@ -139,7 +139,7 @@ namespace SYDATO.Import.Common
             */
             public static string ExternalFunctionCall4NodeTreePQ(int classId, int objId, string behavior, string method)
             {
-                IntPtr _resutPlt = IntPtr.Zero;
+                IntPtr _resultPtr = IntPtr.Zero;
 
                 // The int ids are written in decimal. A negative id appears with its minus sign,
                 // e.g. -1 gives "ObjectID":-1.
@@ -164,24 +164,24 @@ namespace SYDATO.Import.Common
                 int _utf8ObjectLen = 0;
                 strToUtf8(strJson, out _utf8Object, out _utf8ObjectLen);
 
-                IntPtr _2_size = IntPtr.Zero;
-                PQuery(_utf8Object, _utf8ObjectLen, _sg, ref _resutPlt, ref _2_size);
+                IntPtr _resultLen = IntPtr.Zero;
+                PQuery(_utf8Object, _utf8ObjectLen, _sg, ref _resultPtr, ref _resultLen);
                 Marshal.FreeHGlobal(_utf8Object);
                 // A zero length or a null result pointer returns an empty string without reading
                 // any native memory. The strategy is deleted on every path.
-                if( _2_size == IntPtr.Zero)
+                if( _resultLen == IntPtr.Zero)
                 {
                     DeletePQueryStrategy(_sg);
                     return "";
                 } 
 
-                if( _resutPlt == IntPtr.Zero )
+                if( _resultPtr == IntPtr.Zero )
                 {
                     DeletePQueryStrategy(_sg);
                     return "";
                 }
 
-                string result = Utf8ToStr(_resutPlt, (int)_2_size);
+                string result = Utf8ToStr(_resultPtr, (int)_resultLen);
                 DeletePQueryStrategy(_sg);
                 return result;
             }

@@ -8,9 +8,9 @@ namespace SYDATO.Import.Common
     /// </summary>
     public static class CommonString
     {
-        private static object candy = new object();
-        private static object candy2 = new object();
-        private static object candy3 = new object();
+        private static object pathLock = new object();
+        private static object reflectPathLock = new object();
+        private static object tempImportDirLock = new object();
         private static string jsondirectory = "";
         public static string AppName
         {
@@ -60,7 +60,7 @@ namespace SYDATO.Import.Common
                 // the path; both get the same value.
                 if (string.IsNullOrWhiteSpace(tempimportdir))
                 {
-                    lock (candy3)
+                    lock (tempImportDirLock)
                     {
                         tempimportdir = System.IO.Path.Combine(JsonConfig.jsonbase.GetEAPAppGlobalConfigPath(""), "TempImportDir");
                     }
@@ -86,7 +86,7 @@ namespace SYDATO.Import.Common
                 // registry lookup once the first has finished.
                 if (string.IsNullOrEmpty(reflectpathdirectory))
                 {
-                    lock (candy2)
+                    lock (reflectPathLock)
                     {
                         if (string.IsNullOrEmpty(reflectpathdirectory))
                         {
@@ -145,7 +145,7 @@ namespace SYDATO.Import.Common
             {
                 if (string.IsNullOrEmpty(imagesdir))
                 {
-                    lock (candy)
+                    lock (pathLock)
                     {
                         // Cached after the first read, so a later change to AppName does not move
                         // this folder.
@@ -164,7 +164,7 @@ namespace SYDATO.Import.Common
                 {
                     // Shares the lock object with ImagesDirectory, so first reads of the two paths
                     // block each other.
-                    lock (candy)
+                    lock (pathLock)
                     {                                              
                         jsontemplatedirectory = System.IO.Path.Combine(JsonConfig.jsonbase.GetEAPAppConfigPath("ComponentCfg/LotInput/RETRIEVETEMPLATE", ""), "");
                     }

@@ -206,8 +206,8 @@ namespace SYDATO.Import.Common
                                 }
                                 List<uint> EntityClassIDList;
                                 List<uint> LinkClassIDList;
-                                var ss = JsonHelper.ReadFromJsonByJObject<Object>(jsonobj.ToString(), "PrdTree");
-                                if (ss != null)
+                                var prdTree = JsonHelper.ReadFromJsonByJObject<Object>(jsonobj.ToString(), "PrdTree");
+                                if (prdTree != null)
                                 {
                                     Dictionary<string, List<uint>> dicList = new Dictionary<string, List<uint>>();
                                     this.GetTreeSetting(jsonobj.ToString(), "PrdTree", out EntityClassIDList, out LinkClassIDList);
@@ -217,8 +217,8 @@ namespace SYDATO.Import.Common
                                 }
 
 
-                                var ss2 = JsonHelper.ReadFromJsonByJObject<Object>(jsonobj.ToString(), "DocTree");
-                                if (ss2 != null)
+                                var docTree = JsonHelper.ReadFromJsonByJObject<Object>(jsonobj.ToString(), "DocTree");
+                                if (docTree != null)
                                 {
                                     Dictionary<string, List<uint>> dicList = new Dictionary<string, List<uint>>();
                                     this.GetTreeSetting(jsonobj.ToString(), "DocTree", out EntityClassIDList, out LinkClassIDList);
@@ -256,18 +256,18 @@ namespace SYDATO.Import.Common
             // make the foreach loops throw.
             var EntityClassname = JsonHelper.ReadFromJsonByJObject<String[]>(json, TreeName, "Entity");
             var Linkclassname = JsonHelper.ReadFromJsonByJObject<String[]>(json, TreeName, "Link");
-            foreach (var dic in EntityClassname)
+            foreach (var className in EntityClassname)
             {
-                var classID = ImportInterface.Instance.GetEAPDocmentHelper("").GetClassIDByClassName(dic);
+                var classID = ImportInterface.Instance.GetEAPDocmentHelper("").GetClassIDByClassName(className);
                 // Class names that resolve to the same ID are stored once.
                 if (!EntityClassIDList.Contains(classID))
                 {
                     EntityClassIDList.Add(classID);
                 }
             }
-            foreach (var dic in Linkclassname)
+            foreach (var className in Linkclassname)
             {
-                var classID = ImportInterface.Instance.GetEAPDocmentHelper("").GetClassIDByClassName(dic);
+                var classID = ImportInterface.Instance.GetEAPDocmentHelper("").GetClassIDByClassName(className);
                 if (!LinkClassIDList.Contains(classID))
                 {
                     LinkClassIDList.Add(classID);

@@ -18,7 +18,7 @@ namespace SYDATO.Import.Common
     {
         public static ImportHelper Instance
         {
-            get { return Nested.server; }
+            get { return Nested.instance; }
         }
 
         private static ExtractItem[] extractItems;
@@ -859,7 +859,7 @@ namespace SYDATO.Import.Common
         static class Nested
         {
             static Nested() { }
-            internal static readonly ImportHelper server = new ImportHelper();
+            internal static readonly ImportHelper instance = new ImportHelper();
         }
         public IImportContext _context;
 

@@ -276,10 +276,10 @@ namespace SYDATO.Import.Common
             int count = 0;
             foreach (var pamitem in pams)
             {
-                var cc = Options.Where(o => o.Type == pamitem).Join(ops, o => o.Value, l => l, (o, l) => o);
-                if (cc.Count() > 0)
+                var matches = Options.Where(o => o.Type == pamitem).Join(ops, o => o.Value, l => l, (o, l) => o);
+                if (matches.Count() > 0)
                 {
-                    count += cc.Count();
+                    count += matches.Count();
                 }
             }
 

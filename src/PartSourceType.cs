@@ -52,7 +52,7 @@ namespace SYDATO.Import.Common
                     return false;
                 }
                 // An unknown Op yields false.
-                var temp = false;
+                var matched = false;
                 switch (this.Op)
                 {
                     case "Be equal to":
@@ -60,87 +60,87 @@ namespace SYDATO.Import.Common
                     case "等于":
                         // Equality ignores case, but the contain, starts-with and ends-with tests
                         // below are case-sensitive and culture-sensitive.
-                        temp = pv.Equals(this.Value, StringComparison.OrdinalIgnoreCase);
+                        matched = pv.Equals(this.Value, StringComparison.OrdinalIgnoreCase);
                         break;
 
                     case "Not equal to":
                     case "不等於":
                     case "不等于":
-                        temp = !pv.Equals(this.Value, StringComparison.OrdinalIgnoreCase);
+                        matched = !pv.Equals(this.Value, StringComparison.OrdinalIgnoreCase);
                         break;
 
                     case "Contain":
                     case "包含":
                         // Throws if Value is null.
-                        temp = pv.IndexOf(this.Value) >= 0;
+                        matched = pv.IndexOf(this.Value) >= 0;
                         break;
 
                     case "Does not contain":
                     case "不包含":
-                        temp = pv.IndexOf(this.Value) < 0;
+                        matched = pv.IndexOf(this.Value) < 0;
                         break;
 
                     case "Pre inclusion":
                     case "前包含":
-                        temp = pv.StartsWith(this.Value);
+                        matched = pv.StartsWith(this.Value);
                         break;
 
                     case "Not included before":
                     case "前不包含":
-                        temp = !pv.StartsWith(this.Value);
+                        matched = !pv.StartsWith(this.Value);
                         break;
 
                     case "Post inclusion":
                     case "後包含":
                     case "后包含":
-                        temp = pv.EndsWith(this.Value);
+                        matched = pv.EndsWith(this.Value);
                         break;
 
                     case "After do not contain":
                     case "後不包含":
                     case "后不包含":
-                        temp = !pv.EndsWith(this.Value);
+                        matched = !pv.EndsWith(this.Value);
                         break;
 
                     default:
                         break;
                 }
-                return temp;
+                return matched;
             }
             else
             {
                 // A missing property satisfies only the negative operators. For example, "Not
                 // equal to X" is true when the property is absent, while "Be equal to X" is false.
-                var pv = false;
+                var matched = false;
                 switch (this.Op)
                 {
                     case "Not equal to":
                     case "不等於":
                     case "不等于":
-                        pv = true;
+                        matched = true;
                         break;
 
                     case "Does not contain":
                     case "不包含":
-                        pv = true;
+                        matched = true;
                         break;
 
                     case "Not included before":
                     case "前不包含":
-                        pv = true;
+                        matched = true;
                         break;
 
                     case "After do not contain":
                     case "後不包含":
                     case "后不包含":
-                        pv = true;
+                        matched = true;
                         break;
 
                     default:
                         break;
                 }
 
-                return pv;
+                return matched;
             }
         }
     }

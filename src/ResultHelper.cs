@@ -674,9 +674,9 @@ namespace SYDATO.Import.Common
                 // check and the authorization pass start.
                 if (itemLeftEntity.PropertiesDic.ContainsKey("__Root__") && itemLeftEntity.PropertiesDic["__Root__"] == "yes")
                 {
-                    foreach (var item_link1evel in links.Where(t => t.RoleARawID == itemLeftEntity.RawID))
+                    foreach (var firstLevelLink in links.Where(t => t.RoleARawID == itemLeftEntity.RawID))
                     {
-                        foreach (var entityr in entities.Where(t => t.RawID == item_link1evel.RoleBRawID))
+                        foreach (var entityr in entities.Where(t => t.RawID == firstLevelLink.RoleBRawID))
                         {
                             if (entityr.PropertiesDic.ContainsKey("__Root__"))
                             {
@@ -756,7 +756,7 @@ namespace SYDATO.Import.Common
                 foreach (var item2 in entities.Where(t => t.RawID == item1.RoleBRawID).ToList())
                 {
 
-                    bool falg = false;//标记是否在循环中重复出现
+                    bool inCycle = false;//标记是否在循环中重复出现
                     foreach (var item in item2.parentList)
                     {
                         if (item.Value.RawID == itemEntity.RawID)
@@ -769,14 +769,14 @@ namespace SYDATO.Import.Common
                                 // queued for removal instead of being followed again.
                                 if (key.Substring(0, item.Key.Length).Equals(item.Key))//子实体的父实体和子实体一样
                                 {
-                                    falg = true;
+                                    inCycle = true;
                                 }
                             }
 
 
                         }
                     }
-                    if (falg)
+                    if (inCycle)
                     {
                         // A link flagged as cyclic is not followed again; following it would
                         // repeat the cycle without end.
@@ -975,8 +975,8 @@ namespace SYDATO.Import.Common
             {
                 if (itemClearEntities.ClassID != 1002u)
                 {
-                    List<ILinkResult> tempLinks25 = links.Where(t => t.RoleBRawID == itemClearEntities.RawID).ToList();
-                    foreach (ILinkResult itemLink in tempLinks25)
+                    List<ILinkResult> incomingLinks = links.Where(t => t.RoleBRawID == itemClearEntities.RawID).ToList();
+                    foreach (ILinkResult itemLink in incomingLinks)
                     {
                         if (itemLink.RoleAClassID == 1002u)
                         {
@@ -998,7 +998,7 @@ namespace SYDATO.Import.Common
                             }
                         }
                     }
-                    clearLinks.AddRange(tempLinks25);
+                    clearLinks.AddRange(incomingLinks);
                     if (entities.Contains(itemClearEntities))
                     {
                         entities.Remove(itemClearEntities);
@@ -1191,7 +1191,7 @@ namespace SYDATO.Import.Common
 
             foreach (var itemClearEntities in clearEntities)
             {
-                bool tempflag = true;
+                bool removable = true;
                 // A non-part entity is removed only when every link into it from class 1019 or
                 // 55150 is itself being cleared. While it is kept, its 1002 drawings are kept too.
                 if (itemClearEntities.ClassID != 1019u && itemClearEntities.ClassID != 55150u)
@@ -1200,20 +1200,20 @@ namespace SYDATO.Import.Common
                     {
                         if (!clearLinks.Contains(dlk))
                         {
-                            tempflag = false;
+                            removable = false;
                         }
                     }
                     foreach (ILinkResult dlk in links.Where(t => t.RoleBRawID == itemClearEntities.RawID && t.RoleAClassID == 55150u).ToList())
                     {
                         if (!clearLinks.Contains(dlk))
                         {
-                            tempflag = false;
+                            removable = false;
                         }
                     }
-                    if (tempflag)
+                    if (removable)
                     {
-                        List<ILinkResult> tempLinks25 = links.Where(t => t.RoleBRawID == itemClearEntities.RawID && t.RoleAClassID == 1002u).ToList();
-                        foreach (ILinkResult itemLink in tempLinks25)
+                        List<ILinkResult> drawingLinks = links.Where(t => t.RoleBRawID == itemClearEntities.RawID && t.RoleAClassID == 1002u).ToList();
+                        foreach (ILinkResult itemLink in drawingLinks)
                         {
                             IEntityResult itemDoc = entities.FirstOrDefault(t => t.RawID == itemLink.RoleARawID);
                             if (entities.Contains(itemDoc))
@@ -1223,7 +1223,7 @@ namespace SYDATO.Import.Common
                         }
                     }
                 }
-                if (tempflag && entities.Contains(itemClearEntities))
+                if (removable && entities.Contains(itemClearEntities))
                 {
                     entities.Remove(itemClearEntities);
                 }

@@ -308,12 +308,12 @@ namespace SYDATO.Import.Common
                 if (isFirst)   // 只有不存在的才考虑创建
                 {
                     #region 主要属性——包括文件名和配置名
-                    foreach (XmlAttribute nofea in node.Attributes)
+                    foreach (XmlAttribute attribute in node.Attributes)
                     {
-                        string valuettt = nofea.Value;
+                        string attributeValue = attribute.Value;
 
-                        valuettt = valuettt.Trim();
-                        ni.Properties[nofea.Name] = valuettt;
+                        attributeValue = attributeValue.Trim();
+                        ni.Properties[attribute.Name] = attributeValue;
                     }
                     #endregion
                     #region 自定义分类
@@ -337,18 +337,18 @@ namespace SYDATO.Import.Common
                             {
                                 // 已存在属性值，对空值的覆盖 2020-9-1
                                 // 2020-09-06 叠加属性值时，.为空值--将不需要的叠加属性，编辑成.即可
-                                string valuett = xe.GetAttribute("v");
+                                string propValue = xe.GetAttribute("v");
                                 // 去掉首尾空白
-                                valuett = valuett.Trim();
-                                ni.Properties[FName] = valuett;
+                                propValue = propValue.Trim();
+                                ni.Properties[FName] = propValue;
                             }
                             else
                             {
                                 // 没有所需叠加属性
-                                string valuett = xe.GetAttribute("v");
+                                string propValue = xe.GetAttribute("v");
                                 // 去掉首尾空白
-                                valuett = valuett.Trim();
-                                ni.Properties.Add(FName, valuett);
+                                propValue = propValue.Trim();
+                                ni.Properties.Add(FName, propValue);
                             }
                         }
                     }
@@ -413,18 +413,18 @@ namespace SYDATO.Import.Common
                         string PName = xe.GetAttribute("n");
                         if (relationProp.Keys.Contains(PName))
                         {
-                            string valuett = xe.GetAttribute("v");
+                            string propValue = xe.GetAttribute("v");
                             // 去掉首尾空白
-                            valuett = valuett.Trim();
-                            relationProp[PName] = valuett;
+                            propValue = propValue.Trim();
+                            relationProp[PName] = propValue;
                         }
                         else
                         {
                             // 没有所需叠加属性
-                            string valuett = xe.GetAttribute("v");
+                            string propValue = xe.GetAttribute("v");
                             // 去掉首尾空白
-                            valuett = valuett.Trim();
-                            relationProp.Add(PName, valuett);
+                            propValue = propValue.Trim();
+                            relationProp.Add(PName, propValue);
                         }
                     }
                 }
@@ -444,7 +444,7 @@ namespace SYDATO.Import.Common
 
                 n2n.BOMGUID = bomguid;
 
-                XmlNodeList relationNodeLst1;
+                XmlNodeList childNodeLst;
 
                 if (parentIs2D)
                 {
@@ -472,14 +472,14 @@ namespace SYDATO.Import.Common
                 links.Add(n2n);
 
                 // 递归调用解析子节点
-                relationNodeLst1 = node.SelectNodes("Relations/Node");
+                childNodeLst = node.SelectNodes("Relations/Node");
                 int itemI = 1;
 
                 // Each parent occurrence gets a new BOM GUID, which groups its children's links.
                 bomguid = Guid.NewGuid().ToString();
                 List<XmlNode> xnLst = new List<XmlNode>();
 
-                foreach (XmlNode xn in relationNodeLst1)
+                foreach (XmlNode xn in childNodeLst)
                 {
                     xnLst.Add(xn);
                 }

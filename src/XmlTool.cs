@@ -93,17 +93,17 @@ namespace SYDATO.Import.Common
             XDocument doc1 = LoadXDocument(targetxml);
             // The file name comparison is case-sensitive. A Node without a FileName attribute
             // throws here.
-            List<XElement> sss = doc1.Element("Nodes").Descendants("Node").Where(n => n.Attribute("FileName").Value == xmlNewNode.Attribute("FileName").Value).ToList();
-            int count1 = sss.Count();
-            for (int i = 0; i < count1; i++)
+            List<XElement> sameNameNodes = doc1.Element("Nodes").Descendants("Node").Where(n => n.Attribute("FileName").Value == xmlNewNode.Attribute("FileName").Value).ToList();
+            int count = sameNameNodes.Count();
+            for (int i = 0; i < count; i++)
             {
                 // 替换需要修改的配置--以特征树CFG一致为条件！
-                if (CompareXmlNodeWithCFGPro(sss[i], xmlNewNode) && CompareXmlNodeWithCustomPro(sss[i], xmlNewNode))
+                if (CompareXmlNodeWithCFGPro(sameNameNodes[i], xmlNewNode) && CompareXmlNodeWithCustomPro(sameNameNodes[i], xmlNewNode))
                 {
                     // The same new element is used for every match. Because LINQ to XML copies an
                     // element that already has a parent, each replacement after the first inserts
                     // a clone.
-                    sss[i].ReplaceWith(xmlNewNode);
+                    sameNameNodes[i].ReplaceWith(xmlNewNode);
                     result = true;
                     targetxml = doc1.ToString();
                 }
@@ -121,13 +121,13 @@ namespace SYDATO.Import.Common
                 }
                 foreach (var dicitem in combineNodeKey)
                 {
-                    XElement ss3 = xn1.Descendants("P").Where(n => n.Attribute("n").Value == dicitem.Value).FirstOrDefault();
-                    XElement ss4 = xn2.Descendants("P").Where(n => n.Attribute("n").Value == dicitem.Value).FirstOrDefault();
-                    if (ss3 == null && ss4 == null)
+                    XElement keyProperty1 = xn1.Descendants("P").Where(n => n.Attribute("n").Value == dicitem.Value).FirstOrDefault();
+                    XElement keyProperty2 = xn2.Descendants("P").Where(n => n.Attribute("n").Value == dicitem.Value).FirstOrDefault();
+                    if (keyProperty1 == null && keyProperty2 == null)
                     {
                         return true;
                     }
-                    if (ss3.Attribute("v").Value == ss4.Attribute("v").Value)
+                    if (keyProperty1.Attribute("v").Value == keyProperty2.Attribute("v").Value)
                     {
                         return true;
                     }
@@ -142,13 +142,13 @@ namespace SYDATO.Import.Common
         {
             try
             {
-                XElement ss1 = xn1.Descendants("P").Where(n => n.Attribute("n").Value == "*ConfigName").FirstOrDefault();
-                XElement ss2 = xn2.Descendants("P").Where(n => n.Attribute("n").Value == "*ConfigName").FirstOrDefault();
-                if (ss1 == null && ss2 == null)
+                XElement configName1 = xn1.Descendants("P").Where(n => n.Attribute("n").Value == "*ConfigName").FirstOrDefault();
+                XElement configName2 = xn2.Descendants("P").Where(n => n.Attribute("n").Value == "*ConfigName").FirstOrDefault();
+                if (configName1 == null && configName2 == null)
                 {
                     return true;
                 }
-                else if (ss1.Attribute("v").Value == ss2.Attribute("v").Value)
+                else if (configName1.Attribute("v").Value == configName2.Attribute("v").Value)
                 {
                     return true;
                 }
@@ -196,11 +196,11 @@ namespace SYDATO.Import.Common
                     string propvalue = "";
                     string str1, str2;
                     int nums1, nums2;
-                    bool flage1 = false;
-                    bool flage2 = false;
+                    bool inDic1 = false;
+                    bool inDic2 = false;
                     if (dic1.ContainsKey(pname))
                     {
-                        flage1 = true;
+                        inDic1 = true;
                         str1 = dic1[pname];
                     }
                     else
@@ -212,7 +212,7 @@ namespace SYDATO.Import.Common
                     
                     if(dic2.ContainsKey(pname))
                     {
-                        flage2 = true;
+                        inDic2 = true;
                         str2 = dic2[pname];
                     }
                     else
@@ -223,15 +223,15 @@ namespace SYDATO.Import.Common
                     {
                         propvalue = (nums1 + nums2).ToString();
                     }
-                    else if(flage1 & flage2)
+                    else if(inDic1 & inDic2)
                     {
                         propvalue = string.Join(",", new string[] { str1, str2 });
                     }
-                    else if(flage1)
+                    else if(inDic1)
                     {
                         propvalue = str1;
                     }
-                    else if (flage2)
+                    else if (inDic2)
                     {
                         propvalue = str2;
                     }
