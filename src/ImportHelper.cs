@@ -31,7 +31,7 @@ namespace SYDATO.Import.Common
                 if (extractItems == null)
                 {
                     extractItems = JsonHelper.ReadFromFile<ExtractItem[]>(
-                        JsonConfig.jsonbase.GetEapCommAppCfgDIR( ("Extract/Config"),"ExtractorFileDLLCfg.json", CommonString.AppName),
+                        JsonConfig.jsonbase.GetEapCommAppCfgDIR("Extract/Config","ExtractorFileDLLCfg.json", CommonString.AppName),
                         "FileTypes");
                 }
                 return extractItems;

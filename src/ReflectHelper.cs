@@ -71,8 +71,8 @@ namespace SYDATO.Import.Common
         /// <returns></returns>
         public static T CreateInstanceClass<T>(string fullName, string assemblyPath)
         {
-            string Loading_assembly_failed = ("Loading_assembly_failed");
-            string Failure_to_instantiate_objects = ("Failure_to_instantiate_objects");
+            string Loading_assembly_failed = "Loading_assembly_failed";
+            string Failure_to_instantiate_objects = "Failure_to_instantiate_objects";
 
             Type ObjType = null;
             Assembly assembly = null;
@@ -169,9 +169,9 @@ namespace SYDATO.Import.Common
         /// </summary>
         public static T CreateInstance<T>(string fullName, string assemblyPath)
         {
-            string Full_name_format_error = ("Full_name_format_error");
-            string Loading_assembly_failed = ("Loading_assembly_failed");
-            string Failure_to_instantiate_objects = ("Failure_to_instantiate_objects");
+            string Full_name_format_error = "Full_name_format_error";
+            string Loading_assembly_failed = "Loading_assembly_failed";
+            string Failure_to_instantiate_objects = "Failure_to_instantiate_objects";
 
             Type ObjType = null;
             Assembly assembly = null;
@@ -279,10 +279,10 @@ namespace SYDATO.Import.Common
         /// <returns></returns>
         public static Type CreateType(string fullName, string assemblyPath)
         {
-            string Full_name_format_error = ("Full_name_format_error");
-            string Loading_assembly_failed = ("Loading_assembly_failed");
-            string Failure_to_parse_full_names = ("Failure_to_parse_full_names");
-            string Load_type_failed = ("Load_type_failed");
+            string Full_name_format_error = "Full_name_format_error";
+            string Loading_assembly_failed = "Loading_assembly_failed";
+            string Failure_to_parse_full_names = "Failure_to_parse_full_names";
+            string Load_type_failed = "Load_type_failed";
             Type ObjType = null;
             Assembly assembly = null;
 
@@ -471,9 +471,9 @@ namespace SYDATO.Import.Common
         /// <returns></returns>
         static Delegate GetFunction(string dllName, string functionName, Type functionType, ref IntPtr dllModule)
         {
-            string Failed_to_load = ("Failed_to_load");
-            string Failed_to_load_method = ("Failed_to_load_method");
-            string Failure_to_obtain_method = ("Failure_to_obtain_method");
+            string Failed_to_load = "Failed_to_load";
+            string Failed_to_load_method = "Failed_to_load_method";
+            string Failure_to_obtain_method = "Failure_to_obtain_method";
 
             Delegate result = null;
 
@@ -556,7 +556,7 @@ namespace SYDATO.Import.Common
         /// </summary>
         public static string ExternalFunctionCall4(string dllName, string functionName, string parameter)
         {
-            string Additional_errors = ("Additional_errors");
+            string Additional_errors = "Additional_errors";
             string ret = string.Empty;
             try
             {
@@ -605,7 +605,7 @@ namespace SYDATO.Import.Common
         /// <returns></returns>
         public static string ExternalFunctionCall(string dllName, string functionName, string parameter)
         {
-            string Additional_errors = ("Additional_errors");
+            string Additional_errors = "Additional_errors";
             string ret = string.Empty;
             try
             {
@@ -650,7 +650,7 @@ namespace SYDATO.Import.Common
         /// <returns></returns>
         public static string ExternalFunctionCallP2(string dllName, string functionName, string parameter, string parameter2)
         {
-            string Additional_errors = ("Additional_errors");
+            string Additional_errors = "Additional_errors";
             string ret = string.Empty;
             try
             {
@@ -694,7 +694,7 @@ namespace SYDATO.Import.Common
         /// </summary>
         public static string ExternalFunctionCallP3(string dllName, string functionName, string parameter, string parameter2, string parameter3, string parameter4)
         {
-            string Additional_errors = ("Additional_errors");
+            string Additional_errors = "Additional_errors";
             string ret = string.Empty;
             try
             {
